@@ -1,0 +1,34 @@
+using UnityEngine;
+
+public class PopupBonus : PopupClose
+{
+		public bool m_isDailyBonus;
+
+		public void OnGetBonus ()
+		{
+				if (ObjectController.Instance != null) {
+						if (m_isDailyBonus) {
+								ObjectController.Instance.LogEventGAv4ForButton ("Daily Bonus", "Got Bonus");
+						} else {
+								ObjectController.Instance.LogEventGAv4ForButton ("Chapter Ads", "Got Bonus");
+						}
+				}
+
+				Static.s_hintCount++;
+				if (ObjectController.Instance != null) {
+						ObjectController.Instance.m_textTitleHintCount.text = string.Format ("{0}", Static.s_hintCount);
+						ObjectController.Instance.m_textChapterHintCount.text = string.Format ("{0}", Static.s_hintCount);
+						ObjectController.Instance.m_textMainHintCount.text = string.Format ("{0}", Static.s_hintCount);
+
+				}
+
+				if (m_isDailyBonus) {
+						long nextTime = Static.NowTime () + 3600 * 24;
+						Static.s_dailyBonusTime = string.Format ("{0}", nextTime);			
+				}
+
+				Static.SaveUserData ();
+
+				Close ();
+		}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class PopupExit : PopupClose
+{
+
+		public void OnExitYes ()
+		{
+				Application.Quit ();
+		}
+}
