@@ -190,7 +190,7 @@ public class ButtonChapter : MonoBehaviour
                 Static.s_selectedChapter = m_chapterIndex;
 
                 ObjectController.Instance.SetTheme(m_chapterIndex);
-                TileManager.Instance.OnSwitch(1);
+                TileManager.Instance.OnSwitch(1, null);
             }
         }
     }

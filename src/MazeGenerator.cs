@@ -126,9 +126,9 @@ public class MazeGenerator : MonoBehaviour
 
                 int dirIndex = m_dirPos.FindIndex(x => x == directionPos);
 
-                m_currentTile.SetWall(dirIndex, false);
+                m_currentTile.SetWall(dirIndex, false, true);
 
-                validTiles[index].SetWall(m_reversDirIndex[dirIndex], false);
+                validTiles[index].SetWall(m_reversDirIndex[dirIndex], false, true);
 
                 m_currentTile = validTiles[index];
 

@@ -1,8 +1,6 @@
-using Anima2D;
 using DG.Tweening;
 using UnityEngine;
 using Facebook.Unity;
-using Facebook.MiniJSON;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 

@@ -121,10 +121,12 @@ public class SoundManager : MonoBehaviour
     
     public void PauseBgForAds()
     {
+        m_bgSound.Pause();
     }
 
     public void PlayBgForAds()
     {
+        m_bgSound.UnPause();
     }
 
     public void FadeOutBg()

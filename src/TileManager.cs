@@ -193,6 +193,22 @@ public class TileManager : MonoBehaviour
         if (m_touchEnable == isEnable)
             return;
         m_touchEnable = isEnable;
+        if (isEnable)
+        {
+            EasyTouch.On_TouchStart += OnTouchStart;
+            EasyTouch.On_DragStart += OnDragStart;
+            EasyTouch.On_Drag += OnDrag;
+            EasyTouch.On_DragEnd += OnDragEnd;
+            EasyTouch.On_TouchUp += OnTouchUp;
+        }
+        else
+        {
+            EasyTouch.On_TouchStart -= OnTouchStart;
+            EasyTouch.On_DragStart -= OnDragStart;
+            EasyTouch.On_Drag -= OnDrag;
+            EasyTouch.On_DragEnd -= OnDragEnd;
+            EasyTouch.On_TouchUp -= OnTouchUp;
+        }
     }
 
     GameObject prevPickedObj;

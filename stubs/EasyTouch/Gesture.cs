@@ -1,0 +1,23 @@
+// Stand-in for the EasyTouch input plug-in's Gesture (not the real package): what one touch event carries.
+using UnityEngine;
+
+namespace HedgehogTeam.EasyTouch
+{
+    public class Gesture
+    {
+        public GameObject pickedObject;
+        public EasyTouch.SwipeDirection swipe;
+        public Vector2 position;
+        public Vector2 deltaPosition;
+
+        public GameObject GetCurrentPickedObject()
+        {
+            return pickedObject;
+        }
+
+        public Vector2 NormalizedPosition()
+        {
+            return new Vector2(position.x / Screen.width, position.y / Screen.height);
+        }
+    }
+}

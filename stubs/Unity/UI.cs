@@ -1,0 +1,146 @@
+// Stand-in for Unity's uGUI (UnityEngine.UI and UnityEngine.EventSystems, not rebuilt): the components hold
+// their state and raise their events; nothing is drawn and no layout is done.
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public class Graphic : Behaviour
+    {
+        static Material s_defaultGraphicMaterial;
+
+        public Color color = Color.white;
+        [SerializeField] Material m_Material;
+
+        public static Material defaultGraphicMaterial
+        {
+            get
+            {
+                if (s_defaultGraphicMaterial == null)
+                    s_defaultGraphicMaterial = new Material { name = "Default UI Material" };
+                return s_defaultGraphicMaterial;
+            }
+        }
+
+        public Material material
+        {
+            get => m_Material != null ? m_Material : defaultGraphicMaterial;
+            set => m_Material = value;
+        }
+    }
+
+    public class MaskableGraphic : Graphic
+    {
+    }
+
+    public class Image : MaskableGraphic
+    {
+        public enum Type
+        {
+            Simple,
+            Sliced,
+            Tiled,
+            Filled
+        }
+
+        public Sprite sprite;
+        public Type type = Type.Simple;
+        [SerializeField] float m_FillAmount = 1f;
+
+        public float fillAmount
+        {
+            get => m_FillAmount;
+            set => m_FillAmount = Mathf.Clamp01(value);
+        }
+    }
+
+    public class Text : MaskableGraphic
+    {
+        [SerializeField] string m_Text = "";
+
+        public string text
+        {
+            get => m_Text;
+            set => m_Text = value ?? "";
+        }
+    }
+
+    public class Selectable : Behaviour
+    {
+        [SerializeField] Image m_Image;
+
+        public Image image
+        {
+            get => m_Image != null ? m_Image : GetComponent<Image>();
+            set => m_Image = value;
+        }
+    }
+
+    public class Button : Selectable
+    {
+        public class ButtonClickedEvent : UnityEvent
+        {
+        }
+
+        ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+        public ButtonClickedEvent onClick
+        {
+            get => m_OnClick;
+            set => m_OnClick = value;
+        }
+    }
+
+    public class Toggle : Selectable
+    {
+        public class ToggleEvent : UnityEvent<bool>
+        {
+        }
+
+        [SerializeField] bool m_IsOn;
+        ToggleEvent m_OnValueChanged = new ToggleEvent();
+
+        public ToggleEvent onValueChanged
+        {
+            get => m_OnValueChanged;
+            set => m_OnValueChanged = value;
+        }
+
+        public bool isOn
+        {
+            get => m_IsOn;
+            set
+            {
+                if (m_IsOn == value)
+                    return;
+                m_IsOn = value;
+                m_OnValueChanged.Invoke(value);
+            }
+        }
+    }
+
+    public class ScrollRect : Behaviour
+    {
+        public RectTransform content;
+        public bool horizontal = true;
+        public bool vertical = true;
+    }
+
+    public class GridLayoutGroup : Behaviour
+    {
+        [SerializeField] int m_ConstraintCount = 2;
+
+        public int constraintCount
+        {
+            get => m_ConstraintCount;
+            set => m_ConstraintCount = System.Math.Max(1, value);
+        }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public class EventSystem : Behaviour
+    {
+        public int pixelDragThreshold = 10;
+    }
+}

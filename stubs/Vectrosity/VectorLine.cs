@@ -1,0 +1,82 @@
+// Stand-in for the Vectrosity line-drawing plug-in (not the real package): a discrete line (two points a
+// segment) that keeps its points, colours and canvas; Draw records what would be drawn, as there is no renderer.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityStandIn;
+
+namespace Vectrosity
+{
+    public class VectorLine
+    {
+        static readonly List<VectorLine> s_all = new List<VectorLine>();
+
+        public string name;
+        public List<Vector2> points2;
+        public float lineWidth;
+        public Texture texture;
+        public Color32 color = new Color32(255, 255, 255, 255);
+        public List<Color32> colors = new List<Color32>();
+        public List<Vector2> drawnPoints;
+        public List<Color32> drawnColors;
+
+        static VectorLine()
+        {
+            Player.Resetting += () => s_all.Clear();
+        }
+
+        public VectorLine(string name, List<Vector2> points, float width)
+        {
+            this.name = name;
+            points2 = points ?? new List<Vector2>();
+            lineWidth = width;
+            s_all.Add(this);
+        }
+
+        // Host side: every line made since the last reset; the host shows those whose canvas is alive and active.
+        public static IReadOnlyList<VectorLine> all => s_all;
+
+        public GameObject canvas { get; private set; }
+
+        public void SetCanvas(GameObject canvas, bool worldPositionStays)
+        {
+            this.canvas = canvas;
+        }
+
+        public void Resize(int newCount)
+        {
+            if (newCount < 0)
+            {
+                newCount = 0;
+            }
+            if (points2.Count > newCount)
+            {
+                points2.RemoveRange(newCount, points2.Count - newCount);
+            }
+            while (points2.Count < newCount)
+            {
+                points2.Add(Vector2.zero);
+            }
+        }
+
+        public void SetColor(Color32 color)
+        {
+            this.color = color;
+            colors.Clear();
+            for (int i = 0; i < points2.Count / 2; i++)
+            {
+                colors.Add(color);
+            }
+        }
+
+        public void SetColors(List<Color32> lineColors)
+        {
+            colors = new List<Color32>(lineColors);
+        }
+
+        public void Draw()
+        {
+            drawnPoints = new List<Vector2>(points2);
+            drawnColors = new List<Color32>(colors);
+        }
+    }
+}
