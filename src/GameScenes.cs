@@ -202,12 +202,7 @@ public static class GameScenes
         typeof(ScrollViewAdapter).GetField("m_params", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(adapter, listParams);
 
         // Game: the play screen over the board.
-        GameManager gameManager = game.AddComponent<GameManager>();
-        game.AddComponent<BoxCollider2D>();
-        gameManager.m_imageEndHouse = Img("EndHouse", board.m_end);
-        gameManager.m_imageComplete = Img("Complete", game.transform, false);
-        gameManager.m_lineRenderer = Obj("Trail", game.transform).AddComponent<LineRenderer>();
-        gameManager.m_lineRenderer2 = Obj("Trail2", game.transform, false).AddComponent<LineRenderer>();
+        GameManager gameManager = BuildGameManager(game, board);
         gameManager.m_materialFoot = new Material { name = "FootPrint" };
         gameManager.m_materialLine = new Material { name = "Line" };
         GameObject timer = Obj("Timer", game.transform, false);
@@ -325,6 +320,18 @@ public static class GameScenes
         return board;
     }
 
+    // The play controller with its trails; the end house sits on End.
+    static GameManager BuildGameManager(GameObject go, TileManager board)
+    {
+        GameManager gameManager = go.AddComponent<GameManager>();
+        go.AddComponent<BoxCollider2D>();
+        gameManager.m_imageEndHouse = Img("EndHouse", board.m_end);
+        gameManager.m_imageComplete = Img("Complete", go.transform, false);
+        gameManager.m_lineRenderer = Obj("Trail", go.transform).AddComponent<LineRenderer>();
+        gameManager.m_lineRenderer2 = Obj("Trail2", go.transform, false).AddComponent<LineRenderer>();
+        return gameManager;
+    }
+
     // Tile prefab: its walls are listed Left, Right, Up, Down.
     static GameObject BuildTile()
     {
@@ -381,12 +388,7 @@ public static class GameScenes
         MazeGenerator generator = board.gameObject.AddComponent<MazeGenerator>();
 
         GameObject game = Obj("Game", null);
-        GameManager gameManager = game.AddComponent<GameManager>();
-        game.AddComponent<BoxCollider2D>();
-        gameManager.m_imageEndHouse = Img("EndHouse", board.m_end);
-        gameManager.m_imageComplete = Img("Complete", game.transform, false);
-        gameManager.m_lineRenderer = Obj("Trail", game.transform).AddComponent<LineRenderer>();
-        gameManager.m_lineRenderer2 = Obj("Trail2", game.transform, false).AddComponent<LineRenderer>();
+        GameManager gameManager = BuildGameManager(game, board);
 
         GameObject ui = Screen("EditorUI", true);
         CanvasMain canvasMain = ui.AddComponent<CanvasMain>();

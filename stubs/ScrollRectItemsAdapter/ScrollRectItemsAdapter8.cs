@@ -25,6 +25,8 @@ namespace frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter
         {
             this.itemIndex = itemIndex;
             GameObject copy = UnityEngine.Object.Instantiate(rootPrefab.gameObject);
+            // Named by item, so that the host can tell the rows apart.
+            copy.name = rootPrefab.name + " " + itemIndex;
             root = copy.transform as RectTransform;
             if (activateRootGameObject)
             {
