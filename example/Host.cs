@@ -153,9 +153,14 @@ public static class Host
             Player.Print("unknown swipe direction: " + dirName);
             return;
         }
+        // "swipe DIR PATH to PATH2": the finger lands on PATH and ends over PATH2.
+        int to = path.IndexOf(" to ");
+        string overPath = to < 0 ? "" : path.Substring(to + 4).Trim();
+        path = to < 0 ? path : path.Substring(0, to).Trim();
         GameObject target = null;
-        if (path.Length == 0 || (target = Target(path)) != null)
-            Guard(() => EasyTouch.Swipe(direction, target));
+        GameObject over = null;
+        if ((path.Length == 0 || (target = Target(path)) != null) && (overPath.Length == 0 || (over = Target(overPath)) != null))
+            Guard(() => EasyTouch.Swipe(direction, target, over));
         Player.Frame();
     }
 

@@ -745,6 +745,7 @@ public class TileManager : MonoBehaviour
                             else
                                 temp.GetComponent<RectTransform>().anchoredPosition = new Vector2((j - x_half) * 2 + value , (i - y_half) * 2 + value2);
 
+                            temp.ResetTile ();
                             temp.m_tileNum = i * json["mapData"][i].Count + j;
                             temp.m_pos = new Vector2 (j, i);
                             temp.name = "Tile " + (i * json["mapData"][i].Count + j);

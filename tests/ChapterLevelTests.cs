@@ -137,10 +137,17 @@ public class ChapterLevelTests
     public void ALockedLevelAndALevelWithoutAMapFileDoNothing()
     {
         World.Start();
-        Static.s_mode1LastLevel[0] = 5;
+        Static.s_mode1LastLevel[0] = 1;
         OpenLevels("Normal/Normal 1");
-        // Level 4 is open but Maps/N_00003 does not exist; level 7 is past the next level.
-        World.Run("click " + Cell(0, 4), "wait 2", "click " + Cell(1, 2), "wait 2");
+        // Level 3 has a map (N_00002) but lies past the next level.
+        World.Run("click " + Cell(0, 3), "wait 2");
+        Assert.True(C.m_canvas[2].activeSelf);
+
+        // At last level 3, level 4 is open, but Maps/N_00003 does not exist.
+        Static.s_mode1LastLevel[0] = 3;
+        World.Run("click HUD/Bottom/BackToChapter", "wait 2", "tap " + Pages + "Normal/Normal 1", "wait 2");
+        Assert.True(Host.Find(Cell(0, 4)).GetComponent<Button>().enabled);
+        World.Run("click " + Cell(0, 4), "wait 2");
         Assert.True(C.m_canvas[2].activeSelf);
         Assert.False(C.m_canvas[3].activeSelf);
         Assert.Equal(0, Static.s_selectdLevel);
@@ -216,5 +223,20 @@ public class ChapterLevelTests
         Assert.False(Static.s_isOpenMode3LastChapter);
         Assert.True(C.m_theme3Locker.activeSelf);
         Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void ALastChapterUnlockedAfterASwipeOpensOnTheFirstTap()
+    {
+        World.Start();
+        OpenChapters();
+        string dark = Pages + "Dark/Dark 5";
+        World.Run("swipe Left Chapter/Pages", "wait 0.5");
+        for (int i = 0; i < 3; i++)
+            World.Run("click " + dark + "/Locker/Ads", "click AdBonus/Panel/Close");
+        Assert.True(Static.s_isOpenMode2LastChapter);
+        World.Run("tap " + dark, "wait 2");
+        Assert.True(C.m_canvas[2].activeSelf);
+        Assert.Equal(4, Static.s_selectedChapter);
     }
 }

@@ -160,7 +160,7 @@ public class EditorTests
     }
 
     [Fact]
-    public void TappingAWallTogglesItOnBothSidesSwipingRemovesOneAndStartAndEndArePlacedOnce()
+    public void TappingAWallTogglesItOnBothSidesDraggingRemovesWallsAndStartAndEndArePlacedOnce()
     {
         using var s = new Server();
         Editor();
@@ -168,8 +168,11 @@ public class EditorTests
         Assert.False(T(7).m_isWall[2] || T(12).m_isWall[3] || T(7).m_imageWall[2].enabled);
         World.Run("tap Tile 7/TopB", "tap Tile 2/BottomB");
         Assert.True(T(7).m_isWall[2] && T(12).m_isWall[3] && T(2).m_isWall[3]);
-        World.Run("swipe Right Tile 7/RightB");
-        Assert.False(T(7).m_isWall[1] || T(8).m_isWall[0]);
+        // A drag from one wall over another removes both, and dragging over an open wall never adds it back.
+        World.Run("swipe Right Tile 7/RightB to Tile 8/RightB");
+        Assert.False(T(7).m_isWall[1] || T(8).m_isWall[0] || T(8).m_isWall[1] || T(9).m_isWall[0]);
+        World.Run("swipe Right Tile 7/RightB to Tile 8/RightB");
+        Assert.False(T(8).m_isWall[1] || T(9).m_isWall[0]);
         World.Run("click EditorUI/Start", "tap Tile 12", "tap Tile 13", "click EditorUI/End", "tap Tile 3");
         Assert.Equal(new[] { 13 }, Tiles.Where(t => t.m_tileType == TileType.Start).Select(t => t.m_tileNum));
         Assert.Equal(new[] { 3 }, Tiles.Where(t => t.m_tileType == TileType.End).Select(t => t.m_tileNum));
@@ -214,8 +217,8 @@ public class EditorTests
     public void ExportWritesTheSavedMapsIntoResourcesMaps()
     {
         using var s = new Server();
-        string maps = s.Export();
         Editor();
+        string maps = s.Export();
         World.Run("click EditorUI/Generate", "click EditorUI/Save", "wait 0.2", "click EditorUI/Export", "wait 0.2");
         Assert.Equal(new[] { "N_00000.txt" }, Directory.GetFiles(maps).Select(Path.GetFileName));
         Assert.Equal(Map, File.ReadAllText(Path.Combine(maps, "N_00000.txt")));
@@ -236,7 +239,7 @@ public class EditorTests
     }
 
     [Fact]
-    public void GeneratedMazesArePerfectAtEverySizeAndFindPathWalksFromStartToEnd()
+    public void GeneratedMazesArePerfectOnWiderBoardsAfterResetAndFindPathWalksFromStartToEnd()
     {
         using var s = new Server();
         Editor(viaButton: false);
@@ -262,27 +265,32 @@ public class EditorTests
     }
 
     [Fact]
-    public void AMapRoundTripsThroughLoadMapLoadGameMapAndSaveMap()
+    public void AMapRoundTripsThroughLoadMapOrLoadGameMapAndSaveMap()
     {
         using var s = new Server();
-        Editor(viaButton: false);
-        string text = File.ReadAllText(Path.Combine(Player.DataPath, "Resources", "Maps", "N_00000.txt")).Trim();
+        string text = Resources.Load<TextAsset>("Maps/N_00000").text.Trim();
         JSONObject json = new JSONObject(text);
-        B.LoadMap(json);
-        foreach (Tile t in Tiles)
+        void Check()
         {
-            JSONObject cell = json["mapData"][(int)t.m_pos.y][(int)t.m_pos.x];
-            Assert.Equal((TileType)(int)cell[0].n, t.m_tileType);
-            Assert.Equal(Enumerable.Range(1, 4).Select(k => cell[k].n == 1), t.m_isWall);
+            foreach (Tile t in Tiles)
+            {
+                JSONObject cell = json["mapData"][(int)t.m_pos.y][(int)t.m_pos.x];
+                Assert.Equal((TileType)(int)cell[0].n, t.m_tileType);
+                Assert.Equal(Enumerable.Range(1, 4).Select(k => cell[k].n == 1), t.m_isWall);
+            }
+            Assert.Equal(TileType.Start, B.m_start.parent.GetComponent<Tile>().m_tileType);
+            Assert.Equal(TileType.End, B.m_end.parent.GetComponent<Tile>().m_tileType);
+            Assert.Equal(text, Map);
+            Assert.Empty(Player.Errors);
         }
-        Assert.Equal(TileType.Start, B.m_start.parent.GetComponent<Tile>().m_tileType);
-        Assert.Equal(TileType.End, B.m_end.parent.GetComponent<Tile>().m_tileType);
-        Assert.Equal(text, Map);
-        World.Run("click EditorUI/Reset");
-        B.LoadGameMap(new JSONObject(text));
-        Assert.Equal(text, Map);
-        Assert.Equal(TileType.Start, B.m_start.parent.GetComponent<Tile>().m_tileType);
-        Assert.Empty(Player.Errors);
+        // A map loaded over a generated board (the Load popup's case) must not keep its old Start or End.
+        Editor(viaButton: false);
+        World.Run("click EditorUI/Generate");
+        B.LoadMap(json);
+        Check();
+        World.Start(firstRun: false);
+        World.Run("click Title/Play", "wait 2", "tap Normal 1", "wait 2", "click Cell 1", "wait 2");
+        Check();
     }
 
     [Fact]
@@ -311,8 +319,8 @@ public class EditorTests
     public void WithNoServerSaveLoadAndExportHideTheLoadingPanelAndChangeNothing()
     {
         using var s = new Server(dead: true);
-        string maps = s.Export();
         Editor(viaButton: false);
+        string maps = s.Export();
         World.Run("click EditorUI/Generate", "click EditorUI/Save", "wait 0.2");
         Assert.Equal("000", Label("MapCount"));
         Assert.False(Loading);

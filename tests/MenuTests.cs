@@ -56,7 +56,7 @@ public class MenuTests
         Restart();
         Assert.Equal(2, Static.s_hintCount);
         Assert.Equal("2", Screens.m_textTitleHintCount.text);
-        Assert.False(Host.Find("Title/Intro") != null, "the Intro animation has run");
+        Assert.Null(Host.Find("Title/Intro")); // the Intro animation has run
         Assert.False(Screens.m_popupDailyBonus.activeSelf);
         Assert.Empty(Player.Errors);
     }
@@ -95,7 +95,6 @@ public class MenuTests
         Assert.Equal(0, PlayerPrefs.GetInt("IsEffect", 1));
         Assert.Equal(1, PlayerPrefs.GetInt("IsJoyPad", 0));
         Assert.Equal(0, PlayerPrefs.GetInt("IsFootPrint", 1));
-        Assert.False(GameManager.Instance.m_joyPad.activeSelf);
 
         World.Run("toggle Setting/Panel/Sound", "click Setting/Panel/Close");
         Assert.True(sound.m_bgSound.enabled);

@@ -1,4 +1,10 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection.Emit;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 
@@ -13,11 +19,259 @@ public class StartTests
         ObjectController controller = ObjectController.Instance;
         Assert.True(controller.m_canvas[0].activeSelf);
         Assert.True(Host.Find("Title/TitleEn").activeSelf);
-        Assert.Equal("MAZE CAT : ROOKIE", Host.Find("Title/TitleEn").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Equal("MAZE CAT : ROOKIE", Host.Find("Title/TitleEn").GetComponent<Text>().text);
         Assert.Equal("MainBg", SoundManager.Instance.m_bgSound.clip.name);
         Assert.True(SoundManager.Instance.m_bgSound.isPlaying);
         Assert.Equal("0", controller.m_textTitleHintCount.text);
         Assert.True(controller.m_popupDailyBonus.activeSelf);
         Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void AnUnreadableDailyBonusTimeMakesTheBonusDue()
+    {
+        World.Reset(firstRun: false);
+        SaveData("{\"HintCount\":0,\"DailyBonusTime\":\"tomorrow\"}");
+        World.Boot(closeBonus: false);
+
+        Assert.True(ObjectController.Instance.m_popupDailyBonus.activeSelf);
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void FirstRunPlayGoesToLevelOneWithTheTutorialTakingUpThenDown()
+    {
+        World.Start(firstRun: true);
+        World.Run("click Title/Play", "wait 1.5");
+
+        ObjectController controller = ObjectController.Instance;
+        Assert.True(controller.m_canvas[3].activeSelf);
+        Assert.False(controller.m_canvas[0].activeSelf);
+        Assert.Equal("Lv.1", controller.m_textLevel.text);
+        Assert.True(controller.m_popupTutorial.activeSelf);
+        Assert.Equal(new Vector2(0, 2), MouseTile()); // Maps/N_00000's Start
+
+        World.Run("swipe Down", "wait 1");
+        Assert.Equal(new Vector2(0, 2), MouseTile());
+        World.Run("swipe Up", "wait 1.5");
+        Assert.Equal(new Vector2(2, 5), MouseTile());
+        Assert.True(controller.m_popupTutorial.activeSelf);
+
+        World.Run("swipe Right", "wait 1");
+        Assert.Equal(new Vector2(2, 5), MouseTile());
+        World.Run("swipe Down", "wait 3");
+        Assert.NotEqual(new Vector2(2, 5), MouseTile());
+        Assert.False(controller.m_popupTutorial.activeSelf);
+        Assert.Equal(0, PlayerPrefs.GetInt("IsFirstTime", 1));
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void FirstRunWithoutTheFirstMapStaysOnTheTitle()
+    {
+        string assets = Player.DataPath;
+        try
+        {
+            World.Reset(firstRun: true);
+            Player.DataPath = Directory.CreateDirectory(Path.Combine(Player.PersistentDataPath, "Assets")).FullName;
+            World.Boot();
+            World.Run("click Title/Play", "wait 2");
+
+            Assert.True(ObjectController.Instance.m_canvas[0].activeSelf);
+            Assert.False(ObjectController.Instance.m_canvas[3].activeSelf);
+            Assert.False(ObjectController.Instance.m_popupTutorial.activeSelf);
+            Assert.False(Switcher().m_isSwitching);
+            Assert.True(GameData.Instance.IsFirstTime);
+            Assert.Empty(Player.Errors);
+        }
+        finally
+        {
+            Player.DataPath = assets;
+        }
+    }
+
+    [Fact]
+    public void BannerShowsAndLiftsTheBottomItemsUnlessAdsAreRemoved()
+    {
+        World.Reset();
+        BootWithAdsPivotAt(-120f);
+        Assert.True(AdmobBanner.Instance.isBannerShow);
+        Assert.EndsWith("shown at Bottom", Player.Output.Last(line => line.StartsWith("[AdMob] banner")));
+        Assert.All(AdsManager.Instance.bottomItems, item => Assert.Equal(new Vector2(0, 120f), item.anchoredPosition));
+        Assert.True(World.Printed("[ironSource] init"));
+        Assert.False(World.Printed("[AdMob] interstitial"));
+        Assert.Empty(Player.Errors);
+
+        World.Reset();
+        PlayerPrefs.SetInt("AdsFree", 123);
+        BootWithAdsPivotAt(-120f);
+        Assert.False(AdmobBanner.Instance.isBannerShow);
+        Assert.False(World.Printed("[AdMob]"));
+        Assert.False(World.Printed("[ironSource]"));
+        Assert.All(AdsManager.Instance.bottomItems, item => Assert.Equal(Vector2.zero, item.anchoredPosition));
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void RemoteAdsShowFirstShowsAnInterstitialOnTheFirstRunOnly()
+    {
+        World.Reset(firstRun: true);
+        WriteRemoteSettings("{\"ADS_SHOW_FIRST\": true}");
+        World.Boot();
+        Assert.True(World.Printed("[AdMob] interstitial YOUR_ADMOB_INTERSTITIAL_UNIT_ID shown"));
+
+        World.Reset(firstRun: false);
+        WriteRemoteSettings("{\"ADS_SHOW_FIRST\": true}");
+        World.Boot();
+        Assert.True(Config.Instance.ADS_SHOW_FIRST);
+        Assert.False(World.Printed("[AdMob] interstitial"));
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void RemoteSettingsOverrideConfig()
+    {
+        World.Reset(firstRun: false);
+        WriteRemoteSettings("{\"ADS_PLAY_COUNT_LIMIT\":10,\"ADS_PLAY_COUNT_LIMIT_1\":11,\"ADS_PLAY_COUNT_LIMIT_2\":12,"
+            + "\"ADS_PLAY_COUNT_LIMIT_3\":13,\"ADS_PLAY_COUNT_LIMIT_4\":14,\"ADS_PLAY_COUNT_LIMIT_5\":15,"
+            + "\"ADS_PLAY_COUNT_CHECK_1\":21,\"ADS_PLAY_COUNT_CHECK_2\":22,\"ADS_PLAY_COUNT_CHECK_3\":23,"
+            + "\"ADS_PLAY_COUNT_CHECK_4\":24,\"ADS_PLAY_COUNT_CHECK_5\":25,\"ADS_SHOW_FIRST\":true,"
+            + "\"ADS_PAUSE_TIME\":31,\"REVIEW_POPUP_PLAY_COUNT\":32,\"REVIEW_POPUP_ID\":33}");
+        World.Boot();
+
+        Config c = DGSingleton<Config>.Instance;
+        Assert.Equal(new[] { 10, 11, 12, 13, 14, 15, 21, 22, 23, 24, 25, 31, 32, 33 }, new[] {
+            c.ADS_PLAY_COUNT_LIMIT, c.ADS_PLAY_COUNT_LIMIT_1, c.ADS_PLAY_COUNT_LIMIT_2, c.ADS_PLAY_COUNT_LIMIT_3,
+            c.ADS_PLAY_COUNT_LIMIT_4, c.ADS_PLAY_COUNT_LIMIT_5, c.ADS_PLAY_COUNT_CHECK_1, c.ADS_PLAY_COUNT_CHECK_2,
+            c.ADS_PLAY_COUNT_CHECK_3, c.ADS_PLAY_COUNT_CHECK_4, c.ADS_PLAY_COUNT_CHECK_5, c.ADS_PAUSE_TIME,
+            c.REVIEW_POPUP_PLAY_COUNT, c.REVIEW_POPUP_ID });
+        Assert.True(c.ADS_SHOW_FIRST);
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void HintsBonusTimeSettingsAndProgressSurviveARestart()
+    {
+        World.Start(closeBonus: false);
+        World.Run("click DailyBonus/Panel/Get", "click Title/Bottom/Setting", "toggle Setting/Panel/Sound",
+            "click Setting/Panel/Close", "click Title/Play", "wait 1.5", "tap Normal 1", "wait 1.5",
+            "click Cell 1", "wait 1.5", "swipe Up", "wait 2", "swipe Right", "wait 2", "swipe Down", "wait 2");
+        Assert.True(ObjectController.Instance.m_popupGameResult.activeSelf);
+        World.Run("quit");
+
+        Restart();
+        Assert.Equal("1", ObjectController.Instance.m_textTitleHintCount.text);
+        Assert.False(ObjectController.Instance.m_popupDailyBonus.activeSelf);
+        Assert.False(SoundManager.Instance.m_bgSound.enabled);
+        World.Run("click Title/Play", "wait 1.5");
+        Assert.Equal("1%", Host.Find("Chapter/Pages/Normal/Normal 1/Progress").GetComponent<Text>().text);
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void SaveDataRoundTripsThroughPlayerPrefsAsBase64Json()
+    {
+        World.Reset();
+        Static.s_dailyBonusTime = "123";
+        Static.s_mode1LastLevel[0] = 7;
+        Static.s_mode2LastLevel[4] = 9;
+        Static.s_mode3LastLevel[2] = 3;
+        Static.s_isOpenMode2LastChapter = true;
+        Static.s_hintCount = 5;
+        Static.s_shownAdsCount = 2;
+        Static.SaveUserData();
+        Assert.Contains("\"HintCount\":5", DGMisc.DecodeBase64(PlayerPrefs.GetString("UserData")));
+
+        ResetStatic();
+        Static.LoadUserData();
+        Assert.Equal("123", Static.s_dailyBonusTime);
+        Assert.Equal(new[] { 7, 0, 0, 0, 0 }, Static.s_mode1LastLevel);
+        Assert.Equal(new[] { 0, 0, 0, 0, 9 }, Static.s_mode2LastLevel);
+        Assert.Equal(new[] { 0, 0, 3, 0, 0 }, Static.s_mode3LastLevel);
+        Assert.Equal((false, true, false), (Static.s_isOpenMode1LastChapter, Static.s_isOpenMode2LastChapter, Static.s_isOpenMode3LastChapter));
+        Assert.Equal((5, 2), (Static.s_hintCount, Static.s_shownAdsCount));
+    }
+
+    [Fact]
+    public void SaveDataMissingKeysKeepsTheDefaults()
+    {
+        World.Reset(firstRun: false);
+        SaveData("{\"HintCount\":4,\"Mode1LastLevel\":[7]}");
+        World.Boot(closeBonus: false);
+
+        Assert.Equal("4", ObjectController.Instance.m_textTitleHintCount.text);
+        Assert.Equal(new[] { 7, 0, 0, 0, 0 }, Static.s_mode1LastLevel);
+        Assert.Equal(new[] { 0, 0, 0, 0, 0 }, Static.s_mode2LastLevel);
+        Assert.Equal(0, Static.s_shownAdsCount);
+        Assert.False(Static.s_isOpenMode1LastChapter);
+        Assert.True(ObjectController.Instance.m_popupDailyBonus.activeSelf);
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void PushButtonRegistersWithOneSignalAfterItStarted()
+    {
+        World.Start();
+        Assert.True(World.Printed("[OneSignal] notifications cleared"));
+        Assert.True(World.Printed("[OneSignal] sound off"));
+        Assert.True(World.Printed("[OneSignal] vibration off"));
+
+        World.Run("click Title/Bottom/Setting", "click Setting/Panel/Push");
+        Assert.True(World.Printed("[OneSignal] registered for push notifications"));
+        Assert.Contains(Player.Output, line => line.StartsWith("oneSignalId : ") && line.Contains(" pushToken : token-"));
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void MapDataZipsAsBase64OfLittleEndianLengthAndBZip2()
+    {
+        string map = File.ReadAllText(Path.Combine(Player.DataPath, "Resources", "Maps", "N_00000.txt"));
+        string zipped = Zipper.ZipString(map);
+        byte[] bytes = Convert.FromBase64String(zipped);
+        Assert.Equal(map.Length, bytes[0] | bytes[1] << 8 | bytes[2] << 16 | bytes[3] << 24);
+        Assert.Equal("BZh", System.Text.Encoding.ASCII.GetString(bytes, 4, 3));
+        Assert.Equal(map, Zipper.UnzipString(zipped));
+        Assert.Equal("w6k=", DGMisc.EncodeBase64("\u00e9"));
+        Assert.Equal(zipped, DGMisc.DecodeBase64(DGMisc.EncodeBase64(zipped)));
+    }
+
+    static Vector2 MouseTile() => TileManager.Instance.m_start.parent.GetComponent<Tile>().m_pos;
+
+    static Switch Switcher() => Host.Find("Switcher").GetComponent<Switch>();
+
+    static void SaveData(string json) => PlayerPrefs.SetString("UserData", DGMisc.EncodeBase64(json));
+
+    static void WriteRemoteSettings(string json) =>
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, "remote-settings.json"), json);
+
+    // Splash → GameScene with the ads pivot placed before AdsManager.Start, so the lift shows.
+    static void BootWithAdsPivotAt(float y)
+    {
+        SceneManager.LoadScene("Splash");
+        while (Player.ActiveScene != "GameScene")
+            Player.Frame();
+        AdsManager.Instance.adsPivot.anchoredPosition = new Vector2(0, y);
+        Player.Wait(1f);
+    }
+
+    // A new player process on the same data folder, as World.Reset does but keeping the folder.
+    static void Restart()
+    {
+        string data = Player.PersistentDataPath;
+        Player.Reset();
+        Player.PersistentDataPath = data;
+        ResetStatic();
+        GameManager.s_isActive = false;
+        World.Boot(closeBonus: false);
+    }
+
+    // TypeInitializer.Invoke does nothing once Static is initialised; a direct call reruns it.
+    static void ResetStatic()
+    {
+        DynamicMethod init = new DynamicMethod("StaticInit", null, null, typeof(Static).Module, true);
+        ILGenerator il = init.GetILGenerator();
+        il.Emit(OpCodes.Call, typeof(Static).TypeInitializer);
+        il.Emit(OpCodes.Ret);
+        init.Invoke(null, null);
     }
 }

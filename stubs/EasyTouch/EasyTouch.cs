@@ -53,26 +53,28 @@ namespace HedgehogTeam.EasyTouch
         public static void Tap(GameObject picked)
         {
             Vector2 centre = ScreenCentre();
-            RaiseTouchStart(Make(picked, SwipeDirection.None, centre, Vector2.zero));
-            RaiseTouchUp(Make(picked, SwipeDirection.None, centre, Vector2.zero));
+            RaiseTouchStart(Make(picked, picked, SwipeDirection.None, centre, Vector2.zero));
+            RaiseTouchUp(Make(picked, picked, SwipeDirection.None, centre, Vector2.zero));
         }
 
-        // Host side: a finger lands on the screen centre over `picked` (may be null) and moves 200 px in `direction`.
-        public static void Swipe(SwipeDirection direction, GameObject picked)
+        // Host side: a finger lands on the screen centre over `picked` (may be null) and moves 200 px in `direction`,
+        // ending over `over` (the object under the finger at the end; `picked` when not given).
+        public static void Swipe(SwipeDirection direction, GameObject picked, GameObject over = null)
         {
             Vector2 start = ScreenCentre();
             Vector2 delta = Step(direction) * SwipeLength;
             Vector2 end = start + delta;
-            RaiseTouchStart(Make(picked, SwipeDirection.None, start, Vector2.zero));
-            RaiseDragStart(Make(picked, SwipeDirection.None, start, Vector2.zero));
-            RaiseDrag(Make(picked, direction, end, delta));
-            RaiseDragEnd(Make(picked, direction, end, Vector2.zero));
-            RaiseTouchUp(Make(picked, direction, end, Vector2.zero));
+            over = over ?? picked;
+            RaiseTouchStart(Make(picked, picked, SwipeDirection.None, start, Vector2.zero));
+            RaiseDragStart(Make(picked, picked, SwipeDirection.None, start, Vector2.zero));
+            RaiseDrag(Make(picked, over, direction, end, delta));
+            RaiseDragEnd(Make(picked, over, direction, end, Vector2.zero));
+            RaiseTouchUp(Make(picked, over, direction, end, Vector2.zero));
         }
 
-        static Gesture Make(GameObject picked, SwipeDirection swipe, Vector2 position, Vector2 deltaPosition)
+        static Gesture Make(GameObject picked, GameObject current, SwipeDirection swipe, Vector2 position, Vector2 deltaPosition)
         {
-            return new Gesture { pickedObject = picked, swipe = swipe, position = position, deltaPosition = deltaPosition };
+            return new Gesture { pickedObject = picked, currentPickedObject = current, swipe = swipe, position = position, deltaPosition = deltaPosition };
         }
 
         static Vector2 ScreenCentre()

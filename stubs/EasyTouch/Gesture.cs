@@ -9,10 +9,12 @@ namespace HedgehogTeam.EasyTouch
         public EasyTouch.SwipeDirection swipe;
         public Vector2 position;
         public Vector2 deltaPosition;
+        // The object under the finger now; pickedObject is the one it landed on.
+        internal GameObject currentPickedObject;
 
         public GameObject GetCurrentPickedObject()
         {
-            return pickedObject;
+            return currentPickedObject;
         }
 
         public Vector2 NormalizedPosition()
