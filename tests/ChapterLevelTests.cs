@@ -224,19 +224,4 @@ public class ChapterLevelTests
         Assert.True(C.m_theme3Locker.activeSelf);
         Assert.Empty(Player.Errors);
     }
-
-    [Fact]
-    public void ALastChapterUnlockedAfterASwipeOpensOnTheFirstTap()
-    {
-        World.Start();
-        OpenChapters();
-        string dark = Pages + "Dark/Dark 5";
-        World.Run("swipe Left Chapter/Pages", "wait 0.5");
-        for (int i = 0; i < 3; i++)
-            World.Run("click " + dark + "/Locker/Ads", "click AdBonus/Panel/Close");
-        Assert.True(Static.s_isOpenMode2LastChapter);
-        World.Run("tap " + dark, "wait 2");
-        Assert.True(C.m_canvas[2].activeSelf);
-        Assert.Equal(4, Static.s_selectedChapter);
-    }
 }

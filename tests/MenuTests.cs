@@ -10,16 +10,6 @@ public class MenuTests
 
     static bool Open(string root) => Host.Find(root) != null;
 
-    // Quits (the player saves the prefs) and starts again on the same data folder.
-    static void Restart()
-    {
-        World.Run("quit");
-        string data = Player.PersistentDataPath;
-        World.Reset();
-        Player.PersistentDataPath = data;
-        World.Boot(closeBonus: false);
-    }
-
     static void Play()
     {
         World.Run("click Title/Play", "wait 2", "tap Normal 1", "wait 2", "click Row 0/Cell 1", "wait 2");
@@ -53,7 +43,7 @@ public class MenuTests
         Assert.Equal("2", Screens.m_textChapterHintCount.text);
         Assert.Equal(next.ToString(), Static.s_dailyBonusTime);
 
-        Restart();
+        World.Restart();
         Assert.Equal(2, Static.s_hintCount);
         Assert.Equal("2", Screens.m_textTitleHintCount.text);
         Assert.Null(Host.Find("Title/Intro")); // the Intro animation has run

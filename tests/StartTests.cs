@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection.Emit;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -159,7 +158,7 @@ public class StartTests
         Assert.True(ObjectController.Instance.m_popupGameResult.activeSelf);
         World.Run("quit");
 
-        Restart();
+        World.Restart();
         Assert.Equal("1", ObjectController.Instance.m_textTitleHintCount.text);
         Assert.False(ObjectController.Instance.m_popupDailyBonus.activeSelf);
         Assert.False(SoundManager.Instance.m_bgSound.enabled);
@@ -182,7 +181,7 @@ public class StartTests
         Static.SaveUserData();
         Assert.Contains("\"HintCount\":5", DGMisc.DecodeBase64(PlayerPrefs.GetString("UserData")));
 
-        ResetStatic();
+        World.ResetStatics();
         Static.LoadUserData();
         Assert.Equal("123", Static.s_dailyBonusTime);
         Assert.Equal(new[] { 7, 0, 0, 0, 0 }, Static.s_mode1LastLevel);
@@ -252,26 +251,5 @@ public class StartTests
             Player.Frame();
         AdsManager.Instance.adsPivot.anchoredPosition = new Vector2(0, y);
         Player.Wait(1f);
-    }
-
-    // A new player process on the same data folder, as World.Reset does but keeping the folder.
-    static void Restart()
-    {
-        string data = Player.PersistentDataPath;
-        Player.Reset();
-        Player.PersistentDataPath = data;
-        ResetStatic();
-        GameManager.s_isActive = false;
-        World.Boot(closeBonus: false);
-    }
-
-    // TypeInitializer.Invoke does nothing once Static is initialised; a direct call reruns it.
-    static void ResetStatic()
-    {
-        DynamicMethod init = new DynamicMethod("StaticInit", null, null, typeof(Static).Module, true);
-        ILGenerator il = init.GetILGenerator();
-        il.Emit(OpCodes.Call, typeof(Static).TypeInitializer);
-        il.Emit(OpCodes.Ret);
-        init.Invoke(null, null);
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection.Emit;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityStandIn;
@@ -22,8 +23,7 @@ public static class World
         Player.Echo = false;
         Player.Reset();
         Player.PersistentDataPath = Path.Combine(Path.GetTempPath(), "maze-tests", Guid.NewGuid().ToString("N"));
-        typeof(Static).TypeInitializer.Invoke(null, null);
-        GameManager.s_isActive = false;
+        ResetStatics();
         if (!s_registered)
         {
             GameScenes.Register();
@@ -35,6 +35,17 @@ public static class World
             PlayerPrefs.SetInt("IsDoneTutorial1", 1);
             PlayerPrefs.SetInt("IsDoneTutorial2", 1);
         }
+    }
+
+    // The game's statics start over: TypeInitializer.Invoke does nothing once Static is initialised, a call does.
+    public static void ResetStatics()
+    {
+        DynamicMethod init = new DynamicMethod("StaticInit", null, null, typeof(Static).Module, true);
+        ILGenerator il = init.GetILGenerator();
+        il.Emit(OpCodes.Call, typeof(Static).TypeInitializer);
+        il.Emit(OpCodes.Ret);
+        init.Invoke(null, null);
+        GameManager.s_isActive = false;
     }
 
     // Runs from Splash to the title screen, with the daily bonus popup (due on a first start) closed.
@@ -53,6 +64,16 @@ public static class World
         if (closeBonus && ObjectController.Instance.m_popupDailyBonus.activeSelf)
             Host.Run("click DailyBonus/Panel/Close");
         Player.Wait(0.5f);
+    }
+
+    // Quits (the player saves its prefs) and starts the game again on the same data folder.
+    public static void Restart()
+    {
+        string data = Player.PersistentDataPath;
+        Application.Quit();
+        Reset();
+        Player.PersistentDataPath = data;
+        Boot(closeBonus: false);
     }
 
     public static void Run(params string[] commands)
