@@ -52,16 +52,6 @@ namespace DG.Tweening
             MarkKilled();
         }
 
-        public bool IsActive()
-        {
-            return !m_killed && !m_completed;
-        }
-
-        public bool IsComplete()
-        {
-            return m_completed;
-        }
-
         internal virtual void MarkKilled()
         {
             m_killed = true;

@@ -53,8 +53,8 @@ namespace HedgehogTeam.EasyTouch
         public static void Tap(GameObject picked)
         {
             Vector2 centre = ScreenCentre();
-            RaiseTouchStart(Make(picked, picked, SwipeDirection.None, centre, Vector2.zero));
-            RaiseTouchUp(Make(picked, picked, SwipeDirection.None, centre, Vector2.zero));
+            On_TouchStart?.Invoke(Make(picked, picked, SwipeDirection.None, centre, Vector2.zero));
+            On_TouchUp?.Invoke(Make(picked, picked, SwipeDirection.None, centre, Vector2.zero));
         }
 
         // Host side: a finger lands on the screen centre over `picked` (may be null) and moves 200 px in `direction`,
@@ -65,11 +65,11 @@ namespace HedgehogTeam.EasyTouch
             Vector2 delta = Step(direction) * SwipeLength;
             Vector2 end = start + delta;
             over = over ?? picked;
-            RaiseTouchStart(Make(picked, picked, SwipeDirection.None, start, Vector2.zero));
-            RaiseDragStart(Make(picked, picked, SwipeDirection.None, start, Vector2.zero));
-            RaiseDrag(Make(picked, over, direction, end, delta));
-            RaiseDragEnd(Make(picked, over, direction, end, Vector2.zero));
-            RaiseTouchUp(Make(picked, over, direction, end, Vector2.zero));
+            On_TouchStart?.Invoke(Make(picked, picked, SwipeDirection.None, start, Vector2.zero));
+            On_DragStart?.Invoke(Make(picked, picked, SwipeDirection.None, start, Vector2.zero));
+            On_Drag?.Invoke(Make(picked, over, direction, end, delta));
+            On_DragEnd?.Invoke(Make(picked, over, direction, end, Vector2.zero));
+            On_TouchUp?.Invoke(Make(picked, over, direction, end, Vector2.zero));
         }
 
         static Gesture Make(GameObject picked, GameObject current, SwipeDirection swipe, Vector2 position, Vector2 deltaPosition)
@@ -106,51 +106,6 @@ namespace HedgehogTeam.EasyTouch
                     return new Vector2(d, -d);
                 default:
                     return Vector2.zero;
-            }
-        }
-
-        static void RaiseTouchStart(Gesture gesture)
-        {
-            TouchStartHandler handler = On_TouchStart;
-            if (handler != null)
-            {
-                handler(gesture);
-            }
-        }
-
-        static void RaiseTouchUp(Gesture gesture)
-        {
-            TouchUpHandler handler = On_TouchUp;
-            if (handler != null)
-            {
-                handler(gesture);
-            }
-        }
-
-        static void RaiseDragStart(Gesture gesture)
-        {
-            DragStartHandler handler = On_DragStart;
-            if (handler != null)
-            {
-                handler(gesture);
-            }
-        }
-
-        static void RaiseDrag(Gesture gesture)
-        {
-            DragHandler handler = On_Drag;
-            if (handler != null)
-            {
-                handler(gesture);
-            }
-        }
-
-        static void RaiseDragEnd(Gesture gesture)
-        {
-            DragEndHandler handler = On_DragEnd;
-            if (handler != null)
-            {
-                handler(gesture);
             }
         }
     }

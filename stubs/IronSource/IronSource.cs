@@ -61,7 +61,7 @@ public class IronSource
     public void showRewardedVideo()
     {
         Player.Print("[ironSource] rewarded video shown, reward given, then closed");
-        IronSourceEvents.RaiseRewardedVideoShown(new IronSourcePlacement("DefaultRewardedVideo", "Virtual Item", 1));
+        IronSourceEvents.RaiseRewardedVideoShown(new IronSourcePlacement());
     }
 
     public void onApplicationPause(bool isPaused)
@@ -115,53 +115,11 @@ public static class IronSourceEvents
     }
 }
 
+// What the SDK hands to the rewarded and failed events; the game only passes them on.
 public class IronSourcePlacement
 {
-    readonly string m_placementName;
-    readonly string m_rewardName;
-    readonly int m_rewardAmount;
-
-    public IronSourcePlacement(string placementName, string rewardName, int rewardAmount)
-    {
-        m_placementName = placementName;
-        m_rewardName = rewardName;
-        m_rewardAmount = rewardAmount;
-    }
-
-    public string getPlacementName()
-    {
-        return m_placementName;
-    }
-
-    public string getRewardName()
-    {
-        return m_rewardName;
-    }
-
-    public int getRewardAmount()
-    {
-        return m_rewardAmount;
-    }
 }
 
 public class IronSourceError
 {
-    readonly int m_code;
-    readonly string m_description;
-
-    public IronSourceError(int code, string description)
-    {
-        m_code = code;
-        m_description = description;
-    }
-
-    public int getCode()
-    {
-        return m_code;
-    }
-
-    public string getDescription()
-    {
-        return m_description;
-    }
 }

@@ -70,10 +70,7 @@ public class JSONObject
 
     public bool IsNull => type == Type.NULL;
     public bool IsArray => type == Type.ARRAY;
-    public bool IsObject => type == Type.OBJECT;
     public bool IsString => type == Type.STRING;
-    public bool IsNumber => type == Type.NUMBER;
-    public bool IsBool => type == Type.BOOL;
 
     public int Count => list == null ? 0 : list.Count;
 

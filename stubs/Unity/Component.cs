@@ -58,7 +58,6 @@ namespace UnityEngine
 
         public void StopCoroutine(string methodName) => Player.StopCoroutines(this, methodName);
         public void StopCoroutine(Coroutine routine) => routine?.Stop();
-        public void StopAllCoroutines() => Player.StopCoroutines(this, null);
     }
 
     public class YieldInstruction

@@ -22,7 +22,6 @@ namespace UnityEngine
     {
         public static float deltaTime => Player.DeltaTime;
         public static float time => (float)Player.s_time;
-        public static int frameCount => Player.s_frame;
     }
 
     public enum KeyCode
@@ -34,13 +33,11 @@ namespace UnityEngine
     {
         public static bool GetKeyDown(KeyCode key) => Player.s_keysDown.Contains(key);
         public static bool GetKeyUp(KeyCode key) => Player.s_keysUp.Contains(key);
-        public static bool GetKey(KeyCode key) => Player.s_keysDown.Contains(key);
     }
 
     public static class Debug
     {
         public static void Log(object message) => Player.Print(string.Format("{0}", message));
-        public static void LogWarning(object message) => Player.Print("Warning: " + message);
         public static void LogError(object message) => Player.Print("Error: " + message);
     }
 
@@ -161,7 +158,6 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) => Values[key] = JsonSerializer.SerializeToElement(value);
         public static void SetString(string key, string value) => Values[key] = JsonSerializer.SerializeToElement(value);
-        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteAll() => Values.Clear();
 
         public static void Save() => File.WriteAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"), JsonSerializer.Serialize(Values));

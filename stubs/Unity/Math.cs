@@ -118,7 +118,6 @@ namespace UnityEngine
 
         public static Color white => new Color(1, 1, 1, 1);
         public static Color black => new Color(0, 0, 0, 1);
-        public static Color red => new Color(1, 0, 0, 1);
         public static Color clear => new Color(0, 0, 0, 0);
 
         public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);

@@ -15,8 +15,6 @@ namespace UnityEngine
 
         public virtual string name { get => m_name; set => m_name = value; }
 
-        public int GetInstanceID() => m_id;
-
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.m_destroyed;
 
         public static bool operator ==(Object a, Object b)

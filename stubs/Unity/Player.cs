@@ -114,7 +114,7 @@ namespace UnityStandIn
 
             foreach (MonoBehaviour mb in s_behaviours.ToList())
             {
-                if (mb.m_onEnabled && !mb.m_started && !mb.gameObject.m_pendingDestroy && mb.m_onEnabled)
+                if (mb.m_onEnabled && !mb.m_started && !mb.gameObject.m_pendingDestroy)
                 {
                     mb.m_started = true;
                     Send(mb, "Start");

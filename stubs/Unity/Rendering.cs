@@ -155,8 +155,6 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController;
         [SerializeField] string m_CurrentState;
 
-        public string currentState => m_CurrentState;
-
         public static int StringToHash(string name)
         {
             uint hash = 2166136261;
