@@ -135,7 +135,6 @@ public static class GameScenes
 
         // Chapter: three pages of five chapters, Normal, Dark and Time.
         CanvasChapter canvasChapter = chapter.AddComponent<CanvasChapter>();
-        canvasChapter.m_camera = camera;
         canvasChapter.m_scrollPanel = Obj("Pages", chapter.transform).GetComponent<RectTransform>();
         string[] pageNames = { "Normal", "Dark", "Time" };
         controller.m_needAdsCount = new int[] { 3, 3, 3 };
@@ -382,8 +381,7 @@ public static class GameScenes
     {
         Camera camera = Obj("Main Camera", null).AddComponent<Camera>();
         BuildSound();
-        ObjectController controller = Obj("ObjectController", null).AddComponent<ObjectController>();
-        controller.m_mainCamera = camera;
+        Obj("ObjectController", null).AddComponent<ObjectController>();
         TileManager board = BuildBoard(camera);
         MazeGenerator generator = board.gameObject.AddComponent<MazeGenerator>();
 
