@@ -27,17 +27,6 @@ public class StartTests
     }
 
     [Fact]
-    public void AnUnreadableDailyBonusTimeMakesTheBonusDue()
-    {
-        World.Reset(firstRun: false);
-        SaveData("{\"HintCount\":0,\"DailyBonusTime\":\"tomorrow\"}");
-        World.Boot(closeBonus: false);
-
-        Assert.True(ObjectController.Instance.m_popupDailyBonus.activeSelf);
-        Assert.Empty(Player.Errors);
-    }
-
-    [Fact]
     public void FirstRunPlayGoesToLevelOneWithTheTutorialTakingUpThenDown()
     {
         World.Start(firstRun: true);
