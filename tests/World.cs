@@ -22,13 +22,17 @@ public static class World
     {
         Player.Echo = false;
         Player.Reset();
-        Player.PersistentDataPath = Path.Combine(Path.GetTempPath(), "maze-tests", Guid.NewGuid().ToString("N"));
-        ResetStatics();
+        string root = Path.Combine(Path.GetTempPath(), "maze-tests");
         if (!s_registered)
         {
+            // The data folders of an earlier run go first.
+            if (Directory.Exists(root))
+                Directory.Delete(root, true);
             GameScenes.Register();
             s_registered = true;
         }
+        Player.PersistentDataPath = Path.Combine(root, Guid.NewGuid().ToString("N"));
+        ResetStatics();
         if (!firstRun)
         {
             PlayerPrefs.SetInt("IsFirstTime", 0);
