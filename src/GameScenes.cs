@@ -218,8 +218,15 @@ public static class GameScenes
 
         // HUD.
         RectTransform hudBottom = Obj("Bottom", hud.transform).GetComponent<RectTransform>();
-        Button backToLevel = Btn("BackToLevel", hudBottom, board.BackToLevel, false);
+        Button backToLevel = Btn("BackToLevel", hudBottom, null, false);
         Button backToChapter = Btn("BackToChapter", hudBottom, () => switcher.OnReSwitch(2));
+        // As the result and fail popups' Back: the level list then offers the way back to the chapters.
+        backToLevel.onClick.AddListener(() =>
+        {
+            backToLevel.gameObject.SetActive(false);
+            backToChapter.gameObject.SetActive(true);
+            board.BackToLevel();
+        });
         controller.m_btnBackToLevel = backToLevel.gameObject;
         controller.m_btnBackToChapter = backToChapter.gameObject;
         Btn("Hint", hudBottom, board.ShowHint);
@@ -268,7 +275,8 @@ public static class GameScenes
         // The back key closes the top popup first, then goes back a screen, else opens Exit.
         BackKeyController backKey = Obj("BackKey", null).AddComponent<BackKeyController>();
         backKey.m_objects = new List<BackKeyPop>();
-        foreach (PopupClose popup in new PopupClose[] { exit, review, noAds, ixrera, shop, adBonus, dailyBonus, pause, setting, result, fail, tutorial })
+        PopupClose[] popups = { exit, review, noAds, ixrera, shop, adBonus, dailyBonus, pause, setting, result, fail, tutorial };
+        foreach (PopupClose popup in popups)
         {
             backKey.m_objects.Add(new BackKeyPop { m_object = popup.transform.parent.gameObject });
         }
@@ -277,6 +285,32 @@ public static class GameScenes
             backKey.m_objects.Add(new BackKeyPop { m_object = canvas, m_isCanvas = true });
         }
         backKey.m_objects.Add(new BackKeyPop { m_object = exit.transform.parent.gameObject, m_isExitGame = true });
+
+        // The buttons' sound and analytics, with the button's name as the event: a popup's buttons click and
+        // log under Popup (the promo popup's under InHouse), the chapter screen's, the HUD's and the level
+        // list's log under their screen.
+        foreach (PopupClose popup in popups)
+        {
+            foreach (Button button in popup.GetComponentsInChildren<Button>(true))
+            {
+                string name = button.name;
+                button.onClick.AddListener(() => popup.OnPlaySound("Button"));
+                button.onClick.AddListener(popup == ixrera ? () => popup.OnLogEventInHouse(name) : () => popup.OnLogEventPopup(name));
+            }
+        }
+        foreach (Button button in chapter.GetComponentsInChildren<Button>(true))
+        {
+            string name = button.name;
+            button.onClick.AddListener(() => controller.OnChapterButtonLogEvent(name));
+        }
+        foreach (GameObject screen in new[] { hud, level })
+        {
+            foreach (Button button in screen.GetComponentsInChildren<Button>(true))
+            {
+                string name = button.name;
+                button.onClick.AddListener(() => controller.OnMainButtonLogEvent(name));
+            }
+        }
     }
 
     static SoundManager BuildSound()
@@ -355,6 +389,7 @@ public static class GameScenes
         {
             Button button = Btn("Cell " + (i + 1), row.transform, null);
             LevelCell cell = button.gameObject.AddComponent<LevelCell>();
+            button.onClick.AddListener(cell.PlaySound);
             cell.m_btnLevel = button;
             cell.m_textLevel = Txt("Number", button.transform);
             cell.m_imageLock = Img("Lock", button.transform, false);
@@ -372,6 +407,9 @@ public static class GameScenes
         setting.m_toggleJoyPad = Tgl("JoyPad", setting.transform);
         setting.m_toggleFootPrint = Tgl("FootPrint", setting.transform);
         setting.m_toggleLine = Tgl("Line", setting.transform);
+        ToggleGroup prints = setting.gameObject.AddComponent<ToggleGroup>();
+        setting.m_toggleFootPrint.group = prints;
+        setting.m_toggleLine.group = prints;
         return setting;
     }
     #endregion
@@ -403,13 +441,14 @@ public static class GameScenes
         Btn("Home", ui.transform, canvasMain.OnGoToHome);
         canvasMain.m_panelLoading = Img("Loading", ui.transform, false).gameObject;
 
-        GameObject loadPopup = Screen("LoadPopup", false);
+        // The Load popup, instantiated under the editor's canvas at each opening.
+        GameObject loadPopup = Player.Asset(Screen("LoadPopup", true));
         GameObject panel = Obj("Panel", loadPopup.transform);
         PopupLoad popupLoad = panel.AddComponent<PopupLoad>();
         popupLoad.m_btnDelete = Btn("Delete", panel.transform, null);
         popupLoad.m_btnClose = Btn("Close", panel.transform, null);
         popupLoad.m_scrollContents = Obj("List", panel.transform).transform;
-        canvasMain.m_btnLoad = Btn("Load", ui.transform, () => loadPopup.SetActive(true));
+        canvasMain.m_btnLoad = Btn("Load", ui.transform, () => Object.Instantiate(loadPopup).transform.SetParent(ui.transform, false));
     }
 
     // The Load popup's row, loaded with Resources.Load<GameObject>("Prefab/Editor/Image-List").

@@ -62,7 +62,7 @@ public class EditorTests
     static string Label(string name) => Host.Find("EditorUI/" + name).GetComponent<UnityEngine.UI.Text>().text;
     static string Map => B.SaveMap().Print();
     static bool Loading => CanvasMain.Instance.m_panelLoading.activeSelf;
-    static Transform Rows => Host.Find("LoadPopup/Panel/List").transform;
+    static Transform Rows => Host.Find("LoadPopup(Clone)/Panel/List").transform;
 
     // Through the level list's Editor button, or (rules) straight into the registered scene.
     static void Editor(bool viaButton = true)
@@ -207,9 +207,12 @@ public class EditorTests
         Assert.Equal(new[] { "5_2", "5_3" }, Rows.Cast<Transform>().Select(r => r.GetComponent<LoadList>().m_textMapName.text));
         World.Run("click Image-List(Clone)/Load");
         Assert.Equal(maze, Map);
-        World.Run("toggle Image-List(Clone)/Check", "click LoadPopup/Panel/Delete", "wait 0.2");
+        World.Run("toggle Image-List(Clone)/Check", "click LoadPopup(Clone)/Panel/Delete", "wait 0.2");
         Assert.Equal(new[] { "5_3" }, Rows.Cast<Transform>().Select(r => r.GetComponent<LoadList>().m_textMapName.text));
         Assert.Equal(new[] { closed }, s.Maps("5"));
+        // Opened again after a size change, it lists that size's maps.
+        World.Run("click LoadPopup(Clone)/Panel/Close", "click EditorUI/Next", "wait 0.2", "click EditorUI/Load", "wait 0.2");
+        Assert.Equal(new[] { "6_1" }, Rows.Cast<Transform>().Select(r => r.GetComponent<LoadList>().m_textMapName.text));
         Assert.Empty(Player.Errors);
     }
 
@@ -327,7 +330,7 @@ public class EditorTests
         World.Run("click EditorUI/Load", "wait 0.2");
         Assert.Equal(0, Rows.childCount);
         Assert.False(Loading);
-        World.Run("click LoadPopup/Panel/Close", "click EditorUI/Export", "wait 0.2");
+        World.Run("click LoadPopup(Clone)/Panel/Close", "click EditorUI/Export", "wait 0.2");
         Assert.Empty(Directory.GetFiles(maps));
         Assert.False(Loading);
         Assert.Empty(Player.Errors);

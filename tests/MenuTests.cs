@@ -121,7 +121,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void FootPrintAndLineShareOneFlagSetOnlyWhenTurnedOn()
+    public void FootPrintOrLineIsOneChoiceWhoseCheckedToggleStaysOn()
     {
         World.Start();
         Play();
@@ -132,15 +132,13 @@ public class MenuTests
         World.Run("toggle Pause/Panel/Line");
         Assert.False(GameData.Instance.IsFootPrint);
         Assert.Equal("Line", trail.material.name);
-        // Turning FootPrint off (it was still checked) leaves the flag alone.
-        World.Run("toggle Pause/Panel/FootPrint");
+        Assert.Contains("toggle Pause/Panel/FootPrint: off", Host.Show());
+        // Clicking the checked one changes nothing; the other one takes one click.
+        World.Run("toggle Pause/Panel/Line");
         Assert.False(GameData.Instance.IsFootPrint);
         World.Run("toggle Pause/Panel/FootPrint");
         Assert.True(GameData.Instance.IsFootPrint);
         Assert.Equal("FootPrint", trail.material.name);
-        // Turning Line off leaves it too.
-        World.Run("toggle Pause/Panel/Line");
-        Assert.True(GameData.Instance.IsFootPrint);
         Assert.Empty(Player.Errors);
     }
 
@@ -152,6 +150,9 @@ public class MenuTests
         World.Run("key Escape", "wait 2");
         Assert.True(Screens.m_canvas[2].activeSelf);
         Assert.False(Screens.m_canvas[3].activeSelf);
+        // The level list offers the way back to the chapters.
+        Assert.Null(Host.Find("HUD/Bottom/BackToLevel"));
+        Assert.NotNull(Host.Find("HUD/Bottom/BackToChapter"));
         World.Run("key Escape", "wait 2");
         Assert.True(Screens.m_canvas[1].activeSelf);
         Assert.False(Screens.m_canvas[2].activeSelf);

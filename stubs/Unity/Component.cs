@@ -16,7 +16,7 @@ namespace UnityEngine
         public string tag { get => m_gameObject.tag; set => m_gameObject.tag = value; }
 
         public T GetComponent<T>() => m_gameObject.GetComponent<T>();
-        public T GetComponentInChildren<T>() => m_gameObject.GetComponentInChildren<T>();
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => m_gameObject.GetComponentsInChildren<T>(includeInactive);
         public bool CompareTag(string value) => m_gameObject.CompareTag(value);
     }
 

@@ -9,7 +9,7 @@ namespace UnityEngine.Events
 
     public class UnityEvent
     {
-        readonly List<UnityAction> m_calls = new List<UnityAction>();
+        internal readonly List<UnityAction> m_calls = new List<UnityAction>();
 
         public void AddListener(UnityAction call)
         {

@@ -120,18 +120,19 @@ namespace UnityEngine
             return default;
         }
 
-        public T GetComponentInChildren<T>()
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
-            T found = GetComponent<T>();
-            if (found != null)
-                return found;
-            foreach (Transform child in transform.m_children)
+            List<T> found = new List<T>();
+            if (!includeInactive && !activeInHierarchy)
+                return found.ToArray();
+            foreach (Component c in m_components)
             {
-                found = child.gameObject.GetComponentInChildren<T>();
-                if (found != null)
-                    return found;
+                if (c is T t && !c.m_destroyed)
+                    found.Add(t);
             }
-            return default;
+            foreach (Transform child in transform.m_children)
+                found.AddRange(child.gameObject.GetComponentsInChildren<T>(includeInactive));
+            return found.ToArray();
         }
 
         public void SetActive(bool value)

@@ -597,6 +597,16 @@ namespace UnityStandIn
                 {
                     if (pair.Key is Component)
                         CopyFields(pair.Key, pair.Value, pair.Key.GetType(), map);
+                    // A click that calls a method of an object in the copy is kept, pointed at the copy (a
+                    // persistent call); listeners added by scripts are not.
+                    if (pair.Key is UnityEngine.UI.Button button)
+                    {
+                        foreach (UnityEngine.Events.UnityAction call in button.onClick.m_calls)
+                        {
+                            if (call.Target is UnityEngine.Object target && map.TryGetValue(target, out UnityEngine.Object copyTarget))
+                                ((UnityEngine.UI.Button)pair.Value).onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), copyTarget, call.Method));
+                        }
+                    }
                 }
                 copy.name = source.name + "(Clone)";
                 copy.transform.localPosition = source.transform.position;

@@ -1,5 +1,6 @@
 // Stand-in for Unity's uGUI (UnityEngine.UI and UnityEngine.EventSystems, not rebuilt): the components hold
 // their state and raise their events; nothing is drawn and no layout is done.
+using System.Collections.Generic;
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -98,6 +99,18 @@ namespace UnityEngine.UI
 
         [SerializeField] bool m_IsOn;
         ToggleEvent m_OnValueChanged = new ToggleEvent();
+        ToggleGroup m_Group;
+
+        public ToggleGroup group
+        {
+            get => m_Group;
+            set
+            {
+                m_Group?.m_Toggles.Remove(this);
+                m_Group = value;
+                m_Group?.m_Toggles.Add(this);
+            }
+        }
 
         public ToggleEvent onValueChanged
         {
@@ -110,12 +123,29 @@ namespace UnityEngine.UI
             get => m_IsOn;
             set
             {
-                if (m_IsOn == value)
+                // In a group the toggle that is on stays on, and turning one on turns the others off.
+                if (m_IsOn == value || (!value && m_Group != null))
                     return;
                 m_IsOn = value;
+                if (m_Group != null)
+                {
+                    foreach (Toggle other in m_Group.m_Toggles.ToArray())
+                    {
+                        if (other != this && other.m_IsOn)
+                        {
+                            other.m_IsOn = false;
+                            other.m_OnValueChanged.Invoke(false);
+                        }
+                    }
+                }
                 m_OnValueChanged.Invoke(value);
             }
         }
+    }
+
+    public class ToggleGroup : Behaviour
+    {
+        internal readonly List<Toggle> m_Toggles = new List<Toggle>();
     }
 
     public class ScrollRect : Behaviour
