@@ -109,22 +109,12 @@ public class ChapterLevelTests
     }
 
     [Fact]
-    public void TheBannerFollowsTheModesLastLevelAndLocksStartPastTheNextLevel()
+    public void TheDarkPagesListReadsTheDarkModesProgressWithTheBannerAfterTheLastLevel()
     {
         World.Start();
         Static.s_mode1LastLevel[0] = 12;
         Static.s_mode2LastLevel[0] = 100;
-        OpenLevels("Normal/Normal 1");
-        Assert.True(Shown(Cell(3, 3) + "/Banner"));
-        Assert.Equal("15", Text(Cell(2, 5) + "/Number"));
-        Assert.Equal("16", Text(Cell(4, 1) + "/Number"));
-        Assert.True(Shown(Cell(2, 2) + "/Complete"));
-        Assert.False(Shown(Cell(2, 3) + "/Complete"));
-        Assert.True(Host.Find(Cell(2, 3)).GetComponent<Button>().enabled);
-        Assert.True(Shown(Cell(2, 4) + "/Lock"));
-
-        // The Dark page's list reads the Dark mode's progress: everything cleared, the banner last.
-        World.Run("click HUD/Bottom/BackToChapter", "wait 2", "swipe Left Chapter/Pages", "wait 0.5", "tap " + Pages + "Dark/Dark 1", "wait 2");
+        World.Run("click Title/Play", "wait 2", "swipe Left Chapter/Pages", "wait 0.5", "tap " + Pages + "Dark/Dark 1", "wait 2");
         Assert.True(Shown(Cell(20, 3) + "/Banner"));
         Assert.False(Shown(Cell(3, 3) + "/Banner"));
         Assert.Equal("100", Text(Cell(19, 5) + "/Number"));

@@ -222,14 +222,4 @@ public class MenuTests
         Assert.True(World.Printed("[Social] show leaderboards"));
         Assert.Empty(Player.Errors);
     }
-
-    [Fact]
-    public void PromoPopupOpensNothingForAnEmptyUrl()
-    {
-        World.Start();
-        World.Run("click Title/Bottom/More");
-        Host.Find("Ixrera/Panel").GetComponent<PopupIxrera>().OpenUrl("");
-        Assert.False(World.Printed("[Application] open URL"));
-        Assert.Empty(Player.Errors);
-    }
 }

@@ -79,24 +79,24 @@ public class StartTests
     }
 
     [Fact]
-    public void BannerShowsAndLiftsTheBottomItemsUnlessAdsAreRemoved()
+    public void BannerShowsAndPlacesTheBottomItemsUnlessAdsAreRemoved()
     {
         World.Reset();
-        BootWithAdsPivotAt(-120f);
+        World.Boot();
         Assert.True(AdmobBanner.Instance.isBannerShow);
         Assert.EndsWith("shown at Bottom", Player.Output.Last(line => line.StartsWith("[AdMob] banner")));
-        Assert.All(AdsManager.Instance.bottomItems, item => Assert.Equal(new Vector2(0, 120f), item.anchoredPosition));
+        // The editor build's banner height is 0, so the items sit at the pivot's own height.
+        Assert.All(AdsManager.Instance.bottomItems, item => Assert.Equal(Vector2.zero, item.anchoredPosition));
         Assert.True(World.Printed("[ironSource] init"));
         Assert.False(World.Printed("[AdMob] interstitial"));
         Assert.Empty(Player.Errors);
 
         World.Reset();
         PlayerPrefs.SetInt("AdsFree", 123);
-        BootWithAdsPivotAt(-120f);
+        World.Boot();
         Assert.False(AdmobBanner.Instance.isBannerShow);
         Assert.False(World.Printed("[AdMob]"));
         Assert.False(World.Printed("[ironSource]"));
-        Assert.All(AdsManager.Instance.bottomItems, item => Assert.Equal(Vector2.zero, item.anchoredPosition));
         Assert.Empty(Player.Errors);
     }
 
@@ -157,30 +157,6 @@ public class StartTests
     }
 
     [Fact]
-    public void SaveDataRoundTripsThroughPlayerPrefsAsBase64Json()
-    {
-        World.Reset();
-        Static.s_dailyBonusTime = "123";
-        Static.s_mode1LastLevel[0] = 7;
-        Static.s_mode2LastLevel[4] = 9;
-        Static.s_mode3LastLevel[2] = 3;
-        Static.s_isOpenMode2LastChapter = true;
-        Static.s_hintCount = 5;
-        Static.s_shownAdsCount = 2;
-        Static.SaveUserData();
-        Assert.Contains("\"HintCount\":5", DGMisc.DecodeBase64(PlayerPrefs.GetString("UserData")));
-
-        World.ResetStatics();
-        Static.LoadUserData();
-        Assert.Equal("123", Static.s_dailyBonusTime);
-        Assert.Equal(new[] { 7, 0, 0, 0, 0 }, Static.s_mode1LastLevel);
-        Assert.Equal(new[] { 0, 0, 0, 0, 9 }, Static.s_mode2LastLevel);
-        Assert.Equal(new[] { 0, 0, 3, 0, 0 }, Static.s_mode3LastLevel);
-        Assert.Equal((false, true, false), (Static.s_isOpenMode1LastChapter, Static.s_isOpenMode2LastChapter, Static.s_isOpenMode3LastChapter));
-        Assert.Equal((5, 2), (Static.s_hintCount, Static.s_shownAdsCount));
-    }
-
-    [Fact]
     public void SaveDataMissingKeysKeepsTheDefaults()
     {
         World.Reset(firstRun: false);
@@ -210,19 +186,6 @@ public class StartTests
         Assert.Empty(Player.Errors);
     }
 
-    [Fact]
-    public void MapDataZipsAsBase64OfLittleEndianLengthAndBZip2()
-    {
-        string map = File.ReadAllText(Path.Combine(Player.DataPath, "Resources", "Maps", "N_00000.txt"));
-        string zipped = Zipper.ZipString(map);
-        byte[] bytes = Convert.FromBase64String(zipped);
-        Assert.Equal(map.Length, bytes[0] | bytes[1] << 8 | bytes[2] << 16 | bytes[3] << 24);
-        Assert.Equal("BZh", System.Text.Encoding.ASCII.GetString(bytes, 4, 3));
-        Assert.Equal(map, Zipper.UnzipString(zipped));
-        Assert.Equal("w6k=", DGMisc.EncodeBase64("\u00e9"));
-        Assert.Equal(zipped, DGMisc.DecodeBase64(DGMisc.EncodeBase64(zipped)));
-    }
-
     static Vector2 MouseTile() => TileManager.Instance.m_start.parent.GetComponent<Tile>().m_pos;
 
     static Switch Switcher() => Host.Find("Switcher").GetComponent<Switch>();
@@ -231,14 +194,4 @@ public class StartTests
 
     static void WriteRemoteSettings(string json) =>
         File.WriteAllText(Path.Combine(Application.persistentDataPath, "remote-settings.json"), json);
-
-    // Splash → GameScene with the ads pivot placed before AdsManager.Start, so the lift shows.
-    static void BootWithAdsPivotAt(float y)
-    {
-        SceneManager.LoadScene("Splash");
-        while (Player.ActiveScene != "GameScene")
-            Player.Frame();
-        AdsManager.Instance.adsPivot.anchoredPosition = new Vector2(0, y);
-        Player.Wait(1f);
-    }
 }

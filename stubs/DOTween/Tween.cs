@@ -11,9 +11,7 @@ namespace DG.Tweening
     {
         Unset,
         Linear,
-        InQuad,
-        OutQuad,
-        InOutQuad
+        OutQuad
     }
 
     public abstract class Tween
@@ -173,10 +171,6 @@ namespace DG.Tweening
             {
                 case Ease.Linear:
                     return k;
-                case Ease.InQuad:
-                    return k * k;
-                case Ease.InOutQuad:
-                    return k < 0.5f ? 2f * k * k : -1f + (4f - 2f * k) * k;
                 default:
                     return -k * (k - 2f);
             }

@@ -17,8 +17,7 @@ namespace HedgehogTeam.EasyTouch
             UpLeft,
             UpRight,
             DownLeft,
-            DownRight,
-            Other
+            DownRight
         }
 
         public delegate void TouchStartHandler(Gesture gesture);
@@ -53,8 +52,8 @@ namespace HedgehogTeam.EasyTouch
         public static void Tap(GameObject picked)
         {
             Vector2 centre = ScreenCentre();
-            On_TouchStart?.Invoke(Make(picked, picked, SwipeDirection.None, centre, Vector2.zero));
-            On_TouchUp?.Invoke(Make(picked, picked, SwipeDirection.None, centre, Vector2.zero));
+            On_TouchStart?.Invoke(Make(picked, picked, SwipeDirection.None, centre));
+            On_TouchUp?.Invoke(Make(picked, picked, SwipeDirection.None, centre));
         }
 
         // Host side: a finger lands on the screen centre over `picked` (may be null) and moves 200 px in `direction`,
@@ -62,19 +61,18 @@ namespace HedgehogTeam.EasyTouch
         public static void Swipe(SwipeDirection direction, GameObject picked, GameObject over = null)
         {
             Vector2 start = ScreenCentre();
-            Vector2 delta = Step(direction) * SwipeLength;
-            Vector2 end = start + delta;
+            Vector2 end = start + Step(direction) * SwipeLength;
             over = over ?? picked;
-            On_TouchStart?.Invoke(Make(picked, picked, SwipeDirection.None, start, Vector2.zero));
-            On_DragStart?.Invoke(Make(picked, picked, SwipeDirection.None, start, Vector2.zero));
-            On_Drag?.Invoke(Make(picked, over, direction, end, delta));
-            On_DragEnd?.Invoke(Make(picked, over, direction, end, Vector2.zero));
-            On_TouchUp?.Invoke(Make(picked, over, direction, end, Vector2.zero));
+            On_TouchStart?.Invoke(Make(picked, picked, SwipeDirection.None, start));
+            On_DragStart?.Invoke(Make(picked, picked, SwipeDirection.None, start));
+            On_Drag?.Invoke(Make(picked, over, direction, end));
+            On_DragEnd?.Invoke(Make(picked, over, direction, end));
+            On_TouchUp?.Invoke(Make(picked, over, direction, end));
         }
 
-        static Gesture Make(GameObject picked, GameObject current, SwipeDirection swipe, Vector2 position, Vector2 deltaPosition)
+        static Gesture Make(GameObject picked, GameObject current, SwipeDirection swipe, Vector2 position)
         {
-            return new Gesture { pickedObject = picked, currentPickedObject = current, swipe = swipe, position = position, deltaPosition = deltaPosition };
+            return new Gesture { pickedObject = picked, currentPickedObject = current, swipe = swipe, position = position };
         }
 
         static Vector2 ScreenCentre()

@@ -8,7 +8,6 @@ namespace HedgehogTeam.EasyTouch
         public GameObject pickedObject;
         public EasyTouch.SwipeDirection swipe;
         public Vector2 position;
-        public Vector2 deltaPosition;
         // The object under the finger now; pickedObject is the one it landed on.
         internal GameObject currentPickedObject;
 

@@ -7,13 +7,7 @@ namespace GoogleMobileAds.Api
 {
     public enum AdPosition
     {
-        Top,
-        Bottom,
-        TopLeft,
-        TopRight,
-        BottomLeft,
-        BottomRight,
-        Center
+        Bottom
     }
 
     public class AdSize

@@ -16,8 +16,7 @@ public class JSONObject
         NUMBER,
         OBJECT,
         ARRAY,
-        BOOL,
-        BAKED
+        BOOL
     }
 
     public Type type = Type.NULL;
@@ -115,11 +114,6 @@ public class JSONObject
         AddField(name, WholeValue(value));
     }
 
-    public void AddField(string name, float value)
-    {
-        AddField(name, NumberValue(value));
-    }
-
     public void AddField(string name, bool value)
     {
         AddField(name, BoolValue(value));
@@ -152,21 +146,6 @@ public class JSONObject
         Add(WholeValue(value));
     }
 
-    public void Add(float value)
-    {
-        Add(NumberValue(value));
-    }
-
-    public void Add(bool value)
-    {
-        Add(BoolValue(value));
-    }
-
-    public void Add(string value)
-    {
-        Add(value == null ? null : StringValue(value));
-    }
-
     public void Add(JSONObject value)
     {
         if (type != Type.ARRAY)
@@ -196,11 +175,6 @@ public class JSONObject
     static JSONObject WholeValue(long value)
     {
         return new JSONObject { type = Type.NUMBER, n = value, m_whole = value, m_isWhole = true };
-    }
-
-    static JSONObject NumberValue(float value)
-    {
-        return new JSONObject { type = Type.NUMBER, n = value };
     }
 
     static JSONObject BoolValue(bool value)
@@ -274,9 +248,6 @@ public class JSONObject
                 break;
             case Type.BOOL:
                 sb.Append(b ? "true" : "false");
-                break;
-            case Type.BAKED:
-                sb.Append(str ?? "null");
                 break;
             case Type.OBJECT:
             case Type.ARRAY:

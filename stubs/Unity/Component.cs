@@ -57,7 +57,6 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(string methodName) => Player.StopCoroutines(this, methodName);
-        public void StopCoroutine(Coroutine routine) => routine?.Stop();
     }
 
     public class YieldInstruction

@@ -21,12 +21,11 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => Player.DeltaTime;
-        public static float time => (float)Player.s_time;
     }
 
     public enum KeyCode
     {
-        None, Escape, Return, Space, UpArrow, DownArrow, LeftArrow, RightArrow, A, D, S, W
+        None, Escape, UpArrow, DownArrow, LeftArrow, RightArrow, A, D, S, W
     }
 
     public static class Input
@@ -43,12 +42,12 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        LinuxEditor, LinuxPlayer, Android, IPhonePlayer
+        LinuxEditor, Android
     }
 
     public enum SystemLanguage
     {
-        Chinese, English, Japanese, Korean, ChineseSimplified, ChineseTraditional, Unknown
+        English, Japanese, Korean, ChineseSimplified, ChineseTraditional
     }
 
     public enum NetworkReachability
@@ -158,7 +157,6 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) => Values[key] = JsonSerializer.SerializeToElement(value);
         public static void SetString(string key, string value) => Values[key] = JsonSerializer.SerializeToElement(value);
-        public static void DeleteAll() => Values.Clear();
 
         public static void Save() => File.WriteAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"), JsonSerializer.Serialize(Values));
     }

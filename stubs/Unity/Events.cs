@@ -17,9 +17,6 @@ namespace UnityEngine.Events
                 m_calls.Add(call);
         }
 
-        public void RemoveListener(UnityAction call) => m_calls.RemoveAll(c => c == call);
-        public void RemoveAllListeners() => m_calls.Clear();
-
         public void Invoke()
         {
             foreach (UnityAction call in m_calls.ToArray())
@@ -36,9 +33,6 @@ namespace UnityEngine.Events
             if (call != null)
                 m_calls.Add(call);
         }
-
-        public void RemoveListener(UnityAction<T0> call) => m_calls.RemoveAll(c => c == call);
-        public void RemoveAllListeners() => m_calls.Clear();
 
         public void Invoke(T0 arg0)
         {

@@ -32,7 +32,6 @@ namespace UnityEngine
         public override string ToString() => name;
 
         public static T Instantiate<T>(T original) where T : Object => (T)Player.Clone(original);
-        public static Object Instantiate(Object original) => Player.Clone(original);
         public static void Destroy(Object obj) => Player.Destroy(obj);
 
         public static void DontDestroyOnLoad(Object target)
@@ -68,10 +67,6 @@ namespace UnityEngine
         internal bool m_pendingDestroy;
 
         public string tag = "Untagged";
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name)
         {

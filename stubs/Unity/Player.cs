@@ -494,7 +494,7 @@ namespace UnityStandIn
                 return null;
             if (!owner.gameObject.activeInHierarchy)
             {
-                Print("Error: Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
+                Print("Error: " + owner.name + " is inactive, so a coroutine on it does not start");
                 return null;
             }
             UnityEngine.Coroutine c = new UnityEngine.Coroutine(owner, routine, methodName);

@@ -11,63 +11,44 @@ namespace UnityEngine.Purchasing
     public enum ProductType
     {
         Consumable,
-        NonConsumable,
-        Subscription
+        NonConsumable
     }
 
     public enum PurchaseProcessingResult
     {
-        Complete,
-        Pending
+        Complete
     }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
-        ExistingPurchasePending,
-        ProductUnavailable,
-        SignatureInvalid,
-        UserCancelled,
-        PaymentDeclined,
-        DuplicateTransaction,
-        Unknown
+        PaymentDeclined
     }
 
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown
+        NoProductsAvailable
     }
 
     public class ProductDefinition
     {
-        public ProductDefinition(string id, string storeSpecificId, ProductType type)
+        public ProductDefinition(string id)
         {
             this.id = id;
-            this.storeSpecificId = storeSpecificId;
-            this.type = type;
-        }
-
-        public ProductDefinition(string id, ProductType type) : this(id, id, type)
-        {
         }
 
         public string id { get; }
-        public string storeSpecificId { get; }
-        public ProductType type { get; }
+        public string storeSpecificId => id;
     }
 
     public class Product
     {
-        internal Product(ProductDefinition definition, bool availableToPurchase)
+        internal Product(ProductDefinition definition)
         {
             this.definition = definition;
-            this.availableToPurchase = availableToPurchase;
         }
 
         public ProductDefinition definition { get; }
-        public bool availableToPurchase { get; }
+        public bool availableToPurchase => true;
         public string receipt { get; }
         public bool hasReceipt => !string.IsNullOrEmpty(receipt);
     }
@@ -81,7 +62,6 @@ namespace UnityEngine.Purchasing
             m_products = products;
         }
 
-        public Product[] all => (Product[])m_products.Clone();
         public Product WithID(string id) => m_products.FirstOrDefault(p => p.definition.id == id);
     }
 
@@ -107,8 +87,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
-        void ConfirmPendingPurchase(Product product);
     }
 
     public interface IStoreExtension
@@ -148,12 +126,11 @@ namespace UnityEngine.Purchasing
         {
         }
 
-        public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) => new ConfigurationBuilder();
+        public static ConfigurationBuilder Instance(IPurchasingModule module) => new ConfigurationBuilder();
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            if (!m_products.Any(p => p.id == id))
-                m_products.Add(new ProductDefinition(id, type));
+            m_products.Add(new ProductDefinition(id));
             return this;
         }
     }
@@ -167,46 +144,19 @@ namespace UnityEngine.Purchasing
             public StoreController(IStoreListener listener, ConfigurationBuilder builder)
             {
                 m_listener = listener;
-                products = new ProductCollection(builder.m_products.Select(d => new Product(d, true)).ToArray());
+                products = new ProductCollection(builder.m_products.Select(d => new Product(d)).ToArray());
             }
 
             public ProductCollection products { get; }
 
             public void InitiatePurchase(Product product)
             {
-                if (product == null)
-                {
-                    Player.Print("[Purchasing] trying to purchase a null product");
-                    return;
-                }
-                InitiatePurchase(product.definition.id);
-            }
-
-            public void InitiatePurchase(string productId)
-            {
-                Product product = products.WithID(productId);
-                if (product == null || !product.availableToPurchase)
-                {
-                    Player.Print("[Purchasing] purchase of " + productId + " failed: no such product in the store");
-                    m_listener.OnPurchaseFailed(product ?? new Product(new ProductDefinition(productId, ProductType.Consumable), false), PurchaseFailureReason.ProductUnavailable);
-                    return;
-                }
-                Player.Print("[Purchasing] purchase of " + productId + " declined: no payment on this player");
+                Player.Print("[Purchasing] purchase of " + product.definition.id + " declined: no payment on this player");
                 m_listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
             }
 
-            // No purchase ever completes here, so none is pending.
-            public void ConfirmPendingPurchase(Product product)
-            {
-                Player.Print("[Purchasing] no pending purchase of " + product?.definition.id + " to confirm");
-            }
-
-            public T GetExtension<T>() where T : IStoreExtension
-            {
-                if (this is T extension)
-                    return extension;
-                throw new ArgumentException("No binding for type " + typeof(T));
-            }
+            // The one extension asked for, the Apple store's restore, is this controller.
+            public T GetExtension<T>() where T : IStoreExtension => (T)(IStoreExtension)this;
 
             public void RestoreTransactions(Action<bool> callback)
             {
@@ -234,39 +184,19 @@ namespace UnityEngine.Purchasing.Security
 {
     public class IAPSecurityException : Exception
     {
-        public IAPSecurityException()
-        {
-        }
-
         public IAPSecurityException(string message) : base(message)
         {
         }
     }
 
-    public interface IPurchaseReceipt
-    {
-        string productID { get; }
-        string transactionID { get; }
-        DateTime purchaseDate { get; }
-    }
-
     public class CrossPlatformValidator
     {
-        readonly byte[] m_googlePublicKey;
-        readonly byte[] m_appleRootCert;
-
-        public CrossPlatformValidator(byte[] googlePublicKey, byte[] appleRootCert, string appBundleId) : this(googlePublicKey, appleRootCert, appBundleId, appBundleId)
+        public CrossPlatformValidator(byte[] googlePublicKey, byte[] appleRootCert, string appBundleId)
         {
-        }
-
-        public CrossPlatformValidator(byte[] googlePublicKey, byte[] appleRootCert, string googleBundleId, string appleBundleId)
-        {
-            m_googlePublicKey = googlePublicKey;
-            m_appleRootCert = appleRootCert;
         }
 
         // No store signs receipts on this player, so no receipt can be proved genuine.
-        public IPurchaseReceipt[] Validate(string unityIAPReceipt)
+        public void Validate(string unityIAPReceipt)
         {
             if (string.IsNullOrEmpty(unityIAPReceipt))
                 throw new IAPSecurityException("receipt is empty");

@@ -29,7 +29,7 @@ namespace UnityEngine
         {
             if (index < 0 || index >= m_Positions.Length)
             {
-                Debug.LogError("LineRenderer.GetPosition index out of bounds!");
+                Debug.LogError("LineRenderer: no position " + index + " of " + m_Positions.Length);
                 return Vector3.zero;
             }
             return m_Positions[index];
@@ -39,7 +39,7 @@ namespace UnityEngine
         {
             if (index < 0 || index >= m_Positions.Length)
             {
-                Debug.LogError("LineRenderer.SetPosition index out of bounds!");
+                Debug.LogError("LineRenderer: no position " + index + " of " + m_Positions.Length + " to set");
                 return;
             }
             m_Positions[index] = position;
@@ -57,9 +57,7 @@ namespace UnityEngine
 
     public enum TextureFormat
     {
-        RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5
+        RGB24
     }
 
     public class Texture : Object
@@ -77,22 +75,17 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public TextureFormat format { get; }
-        public int mipmapCount { get; }
-
         public Texture2D(int width, int height, TextureFormat format, bool mipChain)
         {
             m_width = width;
             m_height = height;
-            this.format = format;
-            mipmapCount = mipChain ? 1 + (int)Math.Floor(Math.Log2(Math.Max(1, Math.Max(width, height)))) : 1;
         }
 
         // There is no frame buffer to read from, so the texture stays blank.
         public void ReadPixels(Rect source, int destX, int destY)
         {
             if (destX < 0 || destY < 0 || destX + source.width > m_width || destY + source.height > m_height)
-                Debug.LogError("Trying to read pixel out of bounds");
+                Debug.LogError("Texture2D: the read area does not fit in the texture");
         }
 
         // Nothing is uploaded: there is no graphics device.

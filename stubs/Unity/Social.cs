@@ -13,7 +13,6 @@ namespace UnityEngine.SocialPlatforms
     {
         bool authenticated { get; }
         string userName { get; }
-        string id { get; }
         void Authenticate(Action<bool> callback);
     }
 }
@@ -26,7 +25,6 @@ namespace UnityEngine
         {
             public bool authenticated { get; set; }
             public string userName => "Local Player";
-            public string id => "local";
 
             public void Authenticate(Action<bool> callback)
             {

@@ -53,16 +53,6 @@ namespace UnityEngine
             Player.StateChanged(gameObject);
         }
 
-        public Transform Find(string childName)
-        {
-            foreach (Transform child in m_children)
-            {
-                if (child.name == childName)
-                    return child;
-            }
-            return null;
-        }
-
         public IEnumerator GetEnumerator() => new List<Transform>(m_children).GetEnumerator();
     }
 

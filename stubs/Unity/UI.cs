@@ -152,18 +152,11 @@ namespace UnityEngine.UI
     {
         public RectTransform content;
         public bool horizontal = true;
-        public bool vertical = true;
     }
 
     public class GridLayoutGroup : Behaviour
     {
-        [SerializeField] int m_ConstraintCount = 2;
-
-        public int constraintCount
-        {
-            get => m_ConstraintCount;
-            set => m_ConstraintCount = System.Math.Max(1, value);
-        }
+        public int constraintCount = 2;
     }
 }
 

@@ -1,5 +1,5 @@
 // Stand-in for the Vectrosity line-drawing plug-in (not the real package): a discrete line (two points a
-// segment) that keeps its points, colours and canvas; Draw records what would be drawn, as there is no renderer.
+// segment) that keeps its points and canvas; Draw records what would be drawn, as there is no renderer.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityStandIn;
@@ -12,12 +12,8 @@ namespace Vectrosity
 
         public string name;
         public List<Vector2> points2;
-        public float lineWidth;
         public Texture texture;
-        public Color32 color = new Color32(255, 255, 255, 255);
-        public List<Color32> colors = new List<Color32>();
         public List<Vector2> drawnPoints;
-        public List<Color32> drawnColors;
 
         static VectorLine()
         {
@@ -28,7 +24,6 @@ namespace Vectrosity
         {
             this.name = name;
             points2 = points ?? new List<Vector2>();
-            lineWidth = width;
             s_all.Add(this);
         }
 
@@ -58,25 +53,18 @@ namespace Vectrosity
             }
         }
 
+        // Width and colours are not kept: nothing draws them.
         public void SetColor(Color32 color)
         {
-            this.color = color;
-            colors.Clear();
-            for (int i = 0; i < points2.Count / 2; i++)
-            {
-                colors.Add(color);
-            }
         }
 
         public void SetColors(List<Color32> lineColors)
         {
-            colors = new List<Color32>(lineColors);
         }
 
         public void Draw()
         {
             drawnPoints = new List<Vector2>(points2);
-            drawnColors = new List<Color32>(colors);
         }
     }
 }
