@@ -291,26 +291,12 @@ public static class GameScenes
         // list's log under their screen.
         foreach (PopupClose popup in popups)
         {
-            foreach (Button button in popup.GetComponentsInChildren<Button>(true))
-            {
-                string name = button.name;
-                button.onClick.AddListener(() => popup.OnPlaySound("Button"));
-                button.onClick.AddListener(popup == ixrera ? () => popup.OnLogEventInHouse(name) : () => popup.OnLogEventPopup(name));
-            }
+            OnEachClick(popup.gameObject, name => popup.OnPlaySound("Button"));
+            OnEachClick(popup.gameObject, popup == ixrera ? popup.OnLogEventInHouse : popup.OnLogEventPopup);
         }
-        foreach (Button button in chapter.GetComponentsInChildren<Button>(true))
-        {
-            string name = button.name;
-            button.onClick.AddListener(() => controller.OnChapterButtonLogEvent(name));
-        }
-        foreach (GameObject screen in new[] { hud, level })
-        {
-            foreach (Button button in screen.GetComponentsInChildren<Button>(true))
-            {
-                string name = button.name;
-                button.onClick.AddListener(() => controller.OnMainButtonLogEvent(name));
-            }
-        }
+        OnEachClick(chapter, controller.OnChapterButtonLogEvent);
+        OnEachClick(hud, controller.OnMainButtonLogEvent);
+        OnEachClick(level, controller.OnMainButtonLogEvent);
     }
 
     static SoundManager BuildSound()
@@ -517,6 +503,16 @@ public static class GameScenes
             button.onClick.AddListener(onClick);
         }
         return button;
+    }
+
+    // Every button under root, active or not, also calls onClick with its own name.
+    static void OnEachClick(GameObject root, UnityAction<string> onClick)
+    {
+        foreach (Button button in root.GetComponentsInChildren<Button>(true))
+        {
+            string name = button.name;
+            button.onClick.AddListener(() => onClick(name));
+        }
     }
 
     static Toggle Tgl(string name, Transform parent)

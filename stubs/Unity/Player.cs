@@ -9,6 +9,8 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
 
 namespace UnityStandIn
 {
@@ -599,12 +601,12 @@ namespace UnityStandIn
                         CopyFields(pair.Key, pair.Value, pair.Key.GetType(), map);
                     // A click that calls a method of an object in the copy is kept, pointed at the copy (a
                     // persistent call); listeners added by scripts are not.
-                    if (pair.Key is UnityEngine.UI.Button button)
+                    if (pair.Key is Button button)
                     {
-                        foreach (UnityEngine.Events.UnityAction call in button.onClick.m_calls)
+                        foreach (UnityAction call in button.onClick.m_calls)
                         {
                             if (call.Target is UnityEngine.Object target && map.TryGetValue(target, out UnityEngine.Object copyTarget))
-                                ((UnityEngine.UI.Button)pair.Value).onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), copyTarget, call.Method));
+                                ((Button)pair.Value).onClick.AddListener((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), copyTarget, call.Method));
                         }
                     }
                 }
