@@ -113,6 +113,7 @@ public class AdmobBanner : DGSingleton<AdmobBanner>
             adMobBanner.OnAdOpening -= AdMobBanner_OnAdOpening;
             adMobBanner.OnAdFailedToLoad -= OnAdFailedToLoad;
             adMobBanner.Destroy();
+            adMobBanner = null;
 
             isBannerLoaded = false;
         }
@@ -154,6 +155,7 @@ public class AdmobBanner : DGSingleton<AdmobBanner>
         {
             bannerView.Destroy();
         }
+        adMobBanner = null;
 
         isBannerLoaded = false;
 

@@ -212,6 +212,9 @@ public class AdsManager : MonoBehaviour
 
     void RewardedVideoAdClosedEvent()
     {
+        // Hidden here too, for a video closed before its reward.
+        DGSingleton<Indicator>.Instance.Hide();
+
         if (SoundManager.Instance != null)
         {
             SoundManager.Instance.PlayBgForAds();

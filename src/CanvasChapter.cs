@@ -83,6 +83,7 @@ public class CanvasChapter : MonoBehaviour
     {
         if (gesture != null && gesture.pickedObject != null)
         {
+            m_lastDirection = EasyTouch.SwipeDirection.None;
         }
     }
 
@@ -108,9 +109,8 @@ public class CanvasChapter : MonoBehaviour
     {
         if (gesture != null && gesture.pickedObject != null)
         {
-            // A leftward swipe shows the next page and a rightward one the previous page; the
-            // direction is not cleared afterwards, so a later drag without horizontal movement
-            // repeats it.
+            // A leftward swipe shows the next page and a rightward one the previous page; each
+            // drag starts with no direction, so a drag without horizontal movement turns nothing.
             if (m_lastDirection == EasyTouch.SwipeDirection.Left || m_lastDirection == EasyTouch.SwipeDirection.DownLeft || m_lastDirection == EasyTouch.SwipeDirection.UpLeft)
             {
                 NextPage();

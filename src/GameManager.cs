@@ -225,7 +225,8 @@ public class GameManager : MonoBehaviour
 
                         // Input is blocked for the 0.5 s before the countdown starts. The
                         // coroutine is started by name so that StopCoroutine("Timer") can stop it
-                        // on a win.
+                        // on a win, and here the countdown of a replayed attempt.
+                        StopCoroutine("Timer");
                         m_isMoving = true;
                         DOVirtual.DelayedCall(0.5f, () =>
                         {
@@ -331,6 +332,14 @@ public class GameManager : MonoBehaviour
             
         }
         TileManager.Instance.TimerStop();
+        // Time is up: the walk under way stops and input stays blocked until the level starts
+        // again.
+        m_isMoving = true;
+        if (m_seq != null)
+        {
+            m_seq.Kill();
+            SetJoyPad();
+        }
 
         if (ObjectController.Instance != null)
         {

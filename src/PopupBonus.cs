@@ -16,10 +16,7 @@ public class PopupBonus : PopupClose
 
 				Static.s_hintCount++;
 				if (ObjectController.Instance != null) {
-						ObjectController.Instance.m_textTitleHintCount.text = string.Format ("{0}", Static.s_hintCount);
-						ObjectController.Instance.m_textChapterHintCount.text = string.Format ("{0}", Static.s_hintCount);
-						ObjectController.Instance.m_textMainHintCount.text = string.Format ("{0}", Static.s_hintCount);
-
+						ObjectController.Instance.SetHintText ();
 				}
 
 				if (m_isDailyBonus) {

@@ -198,6 +198,7 @@ public class PopupResult : PopupClose {
 		screenTexture.Apply( );
 
 		DGSingleton<DGNative>.Instance.ShareImageNative( "Down Link : http://onelink.to/mazecat", screenTexture );
+		Destroy( screenTexture );
 		
 		m_isProcessing = false;
 	}

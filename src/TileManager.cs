@@ -600,6 +600,9 @@ public class TileManager : MonoBehaviour
             end_x = Random.Range(m_tiles [0].Count - 3, m_tiles [0].Count);
         }
         int end_y = Random.Range (0, m_tiles.Count);
+        // Only wider boards can pick the start tile for End as well; End then takes another column.
+        while (end_x == start_x && end_y == start_y)
+            end_x = Random.Range (0, m_tiles [0].Count);
 
         // Clears old marks first so exactly one Start and one End remain.
         for (int i = 0; i < m_tiles.Count; i++) {
@@ -1107,7 +1110,7 @@ public class TileManager : MonoBehaviour
     /// <summary>
     /// Returns the path as an array in stack order, so index 0 is the End tile and the last index
     /// is the start. If m_start is not parented to a board tile, PathChecker gets null and only an
-    /// empty array comes back.
+    /// empty array comes back; so does a board whose End can't be reached.
     /// </summary>
     public Tile[] FindPath()
     {
@@ -1142,8 +1145,8 @@ public class TileManager : MonoBehaviour
             // Set the current Tile as a checked path.
             currentTile.m_isPathChecked = true;
 
-            // Randomised depth-first walk. It stops only on reaching an End tile; if End is
-            // unreachable the stack empties and Pop throws.
+            // Randomised depth-first walk. It stops on reaching an End tile, or with an empty
+            // stack once backtracking has passed the start, when no End can be reached.
             while (flag)
             {
                 directions = CheckDirection(currentTile);
@@ -1174,6 +1177,8 @@ public class TileManager : MonoBehaviour
                 {
                     // Dead end: backtrack by popping the previous tile; it stays marked as
                     // checked, so it is never re-entered during this search.
+                    if (m_findPath.Count == 0)
+                        break;
                     currentTile = m_findPath.Pop();
                     currentTile.SetOriginColor();
                 }

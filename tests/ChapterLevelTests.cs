@@ -50,6 +50,9 @@ public class ChapterLevelTests
         World.Run("swipe Left Chapter/Pages", "wait 0.5");
         Assert.Equal(GameMode.DarkMode, Static.s_gameMode);
         Assert.Equal(-800f, pages.anchoredPosition.x, 1);
+        // A later drag with no sideways swipe turns no page.
+        World.Run("swipe Up Chapter/Pages", "wait 0.5");
+        Assert.Equal(GameMode.DarkMode, Static.s_gameMode);
         World.Run("click Chapter/Right", "wait 0.5");
         Assert.Equal(GameMode.Time, Static.s_gameMode);
         Assert.Equal(-1600f, pages.anchoredPosition.x, 1);

@@ -201,7 +201,7 @@ public class EditorTests
         s.Put("6", "other size");
         World.Run("click EditorUI/Generate", "click EditorUI/Save", "wait 0.2");
         string maze = Map;
-        World.Run("click EditorUI/Reset", "click EditorUI/Save", "wait 0.2");
+        World.Run("click EditorUI/Reset", "click EditorUI/Start", "tap Tile 0", "click EditorUI/Save", "wait 0.2");
         string closed = Map;
         World.Run("click EditorUI/Load", "wait 0.2");
         Assert.Equal(new[] { "5_2", "5_3" }, Rows.Cast<Transform>().Select(r => r.GetComponent<LoadList>().m_textMapName.text));
@@ -210,6 +210,9 @@ public class EditorTests
         World.Run("toggle Image-List(Clone)/Check", "click LoadPopup(Clone)/Panel/Delete", "wait 0.2");
         Assert.Equal(new[] { "5_3" }, Rows.Cast<Transform>().Select(r => r.GetComponent<LoadList>().m_textMapName.text));
         Assert.Equal(new[] { closed }, s.Maps("5"));
+        // A map whose Start can reach no End loads too.
+        World.Run("click Image-List(Clone)/Load");
+        Assert.Equal(closed, Map);
         // Opened again after a size change, it lists that size's maps.
         World.Run("click LoadPopup(Clone)/Panel/Close", "click EditorUI/Next", "wait 0.2", "click EditorUI/Load", "wait 0.2");
         Assert.Equal(new[] { "6_1" }, Rows.Cast<Transform>().Select(r => r.GetComponent<LoadList>().m_textMapName.text));
@@ -263,6 +266,13 @@ public class EditorTests
                 if (size == 8)
                     Assert.True(path[^1].m_pos.x < 3 && path[0].m_pos.x >= 5);
             }
+        }
+        // On a board this wide Start and End may fall on one tile; End must go elsewhere.
+        for (int i = 0; i < 1000; i++)
+        {
+            B.SetStartEndPoint();
+            Assert.Single(Tiles, t => t.m_tileType == TileType.Start);
+            Assert.Single(Tiles, t => t.m_tileType == TileType.End);
         }
         Assert.Empty(Player.Errors);
     }
