@@ -3,8 +3,8 @@ using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 
-// Jobs 3, 4, 11 and 12: the chapter pages, the level list, the store and the rewarded ads that open the
-// last chapter of each mode.
+// The chapter pages, the level list, the store and the rewarded ads that open the last chapter of each
+// mode.
 public class ChapterLevelTests
 {
     const string Pages = "Chapter/Pages/";

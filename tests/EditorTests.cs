@@ -64,7 +64,7 @@ public class EditorTests
     static bool Loading => CanvasMain.Instance.m_panelLoading.activeSelf;
     static Transform Rows => Host.Find("LoadPopup(Clone)/Panel/List").transform;
 
-    // Through the level list's Editor button, or (rules) straight into the registered scene.
+    // Through the level list's Editor button, or straight into the registered scene.
     static void Editor(bool viaButton = true)
     {
         if (viaButton)

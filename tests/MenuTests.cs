@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-// Jobs 13-16: daily and ad bonus, settings and pause, the back key, links.
+// The daily and ad bonus, settings and pause, the back key, links.
 public class MenuTests
 {
     static ObjectController Screens => ObjectController.Instance;
