@@ -174,14 +174,14 @@ public class CanvasMain : MonoBehaviour
         int boardSize = TileManager.Instance.m_maxBoardSize;
 
         // Per board-size slot, how many maps go to tier N. Slots 0 to 3 take none.
-        List<int> mapCount7 = new List<int> { 0, 0, 0, 0, 3, 3, 3, 7, 9, 10, 10, 15, 15, 15, 20, 20, 20, 20, 25, 25, 25, 25, 25, 25, 30, 30, 30, 30, 30, 30 };
+        List<int> mapCountN = new List<int> { 0, 0, 0, 0, 3, 3, 3, 7, 9, 10, 10, 15, 15, 15, 20, 20, 20, 20, 25, 25, 25, 25, 25, 25, 30, 30, 30, 30, 30, 30 };
 
         // Per-slot count for the third tier D. Slots 22 and above are 0, so those sizes get no
         // extra D maps.
-        List<int> mapCount5 = new List<int> { 0, 0, 0, 0, 4, 4, 4, 6, 12, 20, 20, 30, 30, 30, 30, 30, 30, 50, 50, 50, 50, 50, 0, 0, 0, 0, 0, 0, 0, 0 };
+        List<int> mapCountD = new List<int> { 0, 0, 0, 0, 4, 4, 4, 6, 12, 20, 20, 30, 30, 30, 30, 30, 30, 50, 50, 50, 50, 50, 0, 0, 0, 0, 0, 0, 0, 0 };
 
         // Per-slot count for the middle tier T.
-        List<int> mapCount9 = new List<int> { 0, 0, 0, 0, 3, 3, 3, 7, 9, 10, 10, 15, 15, 15, 20, 20, 20, 20, 25, 25, 25, 25, 25, 25, 30, 30, 30, 30, 30, 30 };
+        List<int> mapCountT = new List<int> { 0, 0, 0, 0, 3, 3, 3, 7, 9, 10, 10, 15, 15, 15, 20, 20, 20, 20, 25, 25, 25, 25, 25, 25, 30, 30, 30, 30, 30, 30 };
 
         for (int i = 0; i < boardSize; i++)
         {
@@ -199,21 +199,21 @@ public class CanvasMain : MonoBehaviour
             mapCounts.Add(mCount);
         }
 
-        for (int i = 0; i < mapCount7.Count; i++)
+        for (int i = 0; i < mapCountN.Count; i++)
         {
-            mapCounts[0][i] = mapCount7[i];
+            mapCounts[0][i] = mapCountN[i];
         }
 
         // The thresholds are cumulative. For slot 7: N takes maps 0 to 6 (7), T takes up to 14
         // (7+7), D takes up to 20 (6+7+7).
-        for (int i = 0; i < mapCount9.Count; i++)
+        for (int i = 0; i < mapCountT.Count; i++)
         {
-            mapCounts[1][i] = mapCount9[i] + mapCount7[i];
+            mapCounts[1][i] = mapCountT[i] + mapCountN[i];
         }
 
-        for (int i = 0; i < mapCount5.Count; i++)
+        for (int i = 0; i < mapCountD.Count; i++)
         {
-            mapCounts[2][i] = mapCount5[i] + mapCount9[i] + mapCount7[i];
+            mapCounts[2][i] = mapCountD[i] + mapCountT[i] + mapCountN[i];
         }
 
         WWWForm form = new WWWForm();

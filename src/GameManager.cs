@@ -241,8 +241,8 @@ public class GameManager : MonoBehaviour
             TileManager.Instance.EraseHint();
             Static.s_selectedTile = TileType.None;
             m_imageEndHouse.sprite = ObjectController.Instance.m_endHouse;
-            int num = Random.Range(0, ObjectController.Instance.m_completeSprites.Length);
-            m_imageComplete.sprite = ObjectController.Instance.m_completeSprites[num];
+            int spriteIndex = Random.Range(0, ObjectController.Instance.m_completeSprites.Length);
+            m_imageComplete.sprite = ObjectController.Instance.m_completeSprites[spriteIndex];
             m_imageComplete.gameObject.SetActive(false);
             m_mouse = TileManager.Instance.m_start;
             // The mouse may have been hidden by the previous win, so it is shown again here.

@@ -38,15 +38,15 @@ public class PopupLoad : MonoBehaviour {
 			Destroy( m_scrollContents.GetChild( i ).gameObject );
 		}
 
-		WWWForm wWWForm = new WWWForm( );
+		WWWForm form = new WWWForm( );
 		JSONObject jsonObject = new JSONObject( JSONObject.Type.OBJECT );
 		jsonObject.AddField( "map_name", searchName );
 		// The request is a JSON object, Base64 encoded, sent in the map_info field.
 		string encodedString = DGMisc.EncodeBase64( jsonObject.Print( false ) );
-		wWWForm.AddField( "map_info", encodedString );
+		form.AddField( "map_info", encodedString );
 
 		CanvasMain.Instance.m_panelLoading.SetActive( true );
-		DGSingleton<DGWWW>.Instance.POST( "http://mapserver.example/Maze/load_maze_map", wWWForm, ( response ) => {
+		DGSingleton<DGWWW>.Instance.POST( "http://mapserver.example/Maze/load_maze_map", form, ( response ) => {
 			if ( response != null && response.error == null ) {
 				JSONObject json = new JSONObject( response.text );
 				if ( json["result_packet"] != null && json["result_packet"].IsNull == false ) {
@@ -93,15 +93,15 @@ public class PopupLoad : MonoBehaviour {
 		
 		Debug.Log( Ids );
 
-		WWWForm wWWForm = new WWWForm( );
+		WWWForm form = new WWWForm( );
 		JSONObject jsonObject = new JSONObject( JSONObject.Type.OBJECT );
 		jsonObject.AddField( "map_ids", Ids );
 		string encodedString = DGMisc.EncodeBase64( jsonObject.Print( false ) );
-		wWWForm.AddField( "map_info", encodedString );
+		form.AddField( "map_info", encodedString );
 
 		CanvasMain.Instance.m_panelLoading.SetActive( true );
 		// Rows are removed locally before the reply, and the reply is not checked.
-		DGSingleton<DGWWW>.Instance.POST( "http://mapserver.example/Maze/delete_maze_map_by_ids", wWWForm, ( response ) => {
+		DGSingleton<DGWWW>.Instance.POST( "http://mapserver.example/Maze/delete_maze_map_by_ids", form, ( response ) => {
 			CanvasMain.Instance.m_panelLoading.SetActive( false );
 		} );
 	}

@@ -43,9 +43,9 @@ public class PopupNoAds : PopupClose {
 			// Device id is sent lowercase with dashes removed.
 			jsonObject.AddField( "device_id", SystemInfo.deviceUniqueIdentifier.Replace( "-", string.Empty).ToLower( ) );
 			jsonObject.AddField( "app_version", Application.version );
-			WWWForm wWWForm = new WWWForm( );
-			wWWForm.AddField( "params", DGCipher.EncryptParam( jsonObject.Print( false ) ) );
-			DGSingleton<DGWWW>.Instance.POST( url, wWWForm, ( response ) => {
+			WWWForm form = new WWWForm( );
+			form.AddField( "params", DGCipher.EncryptParam( jsonObject.Print( false ) ) );
+			DGSingleton<DGWWW>.Instance.POST( url, form, ( response ) => {
 				DGSingleton<Indicator>.Instance.Hide( );
 				if ( response != null ) {
 					JSONObject result = new JSONObject( response.text );

@@ -13,10 +13,10 @@ public class RunAnimation : MonoBehaviour {
         if (m_animator != null) {
             m_animator.Play(m_runAnimationName, () =>
             {
-                long longTime = 0;
+                long bonusTime = 0;
                 // A missing or unparsable bonus time gives 0, which makes the bonus due at once.
-                long.TryParse(Static.s_dailyBonusTime, out longTime);
-                long deltaTime = longTime - Static.NowTime();
+                long.TryParse(Static.s_dailyBonusTime, out bonusTime);
+                long deltaTime = bonusTime - Static.NowTime();
 
                 // The bonus is due once the stored time is now or earlier; both use seconds from
                 // NowTime.

@@ -240,8 +240,8 @@ public class ScrollViewAdapter : MonoBehaviour
                             {
                                 // A new random complete sprite is picked on every bind, so a
                                 // level's mark can change when its row scrolls back into view.
-                                int randNoff = Random.Range(0, ObjectController.Instance.m_completeSprites.Length);
-                                newOrRecycled.m_buttons[i].m_imageComplete.sprite = ObjectController.Instance.m_completeSprites[randNoff];
+                                int spriteIndex = Random.Range(0, ObjectController.Instance.m_completeSprites.Length);
+                                newOrRecycled.m_buttons[i].m_imageComplete.sprite = ObjectController.Instance.m_completeSprites[spriteIndex];
                             }
                         }
                         else

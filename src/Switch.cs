@@ -37,8 +37,8 @@ public class Switch : MonoBehaviour {
         m_isSwitching = true;
         if (ObjectController.Instance.m_rookieFaces.Length > 0)
         {
-            int randNoff = UnityEngine.Random.Range(0, ObjectController.Instance.m_rookieFaces.Length);
-            m_rookieFace.sprite = ObjectController.Instance.m_rookieFaces[randNoff];
+            int faceIndex = UnityEngine.Random.Range(0, ObjectController.Instance.m_rookieFaces.Length);
+            m_rookieFace.sprite = ObjectController.Instance.m_rookieFaces[faceIndex];
         }
         // On the first run, going to the menu (0) opens chapter 0, level 1 directly instead. For
         // any other index, only the animation and music run, with no canvas change. done is never
@@ -203,8 +203,8 @@ public class Switch : MonoBehaviour {
 
         if (ObjectController.Instance.m_rookieFaces.Length > 0)
         {
-            int randNoff = UnityEngine.Random.Range(0, ObjectController.Instance.m_rookieFaces.Length);
-            m_rookieFace.sprite = ObjectController.Instance.m_rookieFaces[randNoff];
+            int faceIndex = UnityEngine.Random.Range(0, ObjectController.Instance.m_rookieFaces.Length);
+            m_rookieFace.sprite = ObjectController.Instance.m_rookieFaces[faceIndex];
         }
         m_animator.gameObject.SetActive(true);
         m_animator.Play("Switch", () =>

@@ -155,17 +155,17 @@ public class Tile : MonoBehaviour
 
     void DrawLine(Vector2 startPos, Vector2 endPos)
     {
-        List<Vector2> line_1 = new List<Vector2>();
-        line_1.Add(startPos);
-        line_1.Add(endPos);
+        List<Vector2> line = new List<Vector2>();
+        line.Add(startPos);
+        line.Add(endPos);
 
         // Segments are spread over m_maxLines buckets by tile number, e.g. with 4 buckets tile 9
         // goes to bucket 1; the colour below goes to the same bucket so both lists stay
         // index-aligned.
-        TileManager.Instance.m_drawLines[m_tileNum % TileManager.Instance.m_maxLines].Add(line_1);
+        TileManager.Instance.m_drawLines[m_tileNum % TileManager.Instance.m_maxLines].Add(line);
 
         // Every drawn segment is also added here, whatever its bucket.
-        TileManager.Instance.m_posChecker.Add(line_1);
+        TileManager.Instance.m_posChecker.Add(line);
 
         TileManager.Instance.m_drawLineColors[m_tileNum % TileManager.Instance.m_maxLines].Add(new Color32(0, 0, 0, 255));
     }

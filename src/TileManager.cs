@@ -533,8 +533,8 @@ public class TileManager : MonoBehaviour
         // Rows are 1.2 times the columns, rounded: 5 columns give 6 rows, 7 give 8.
         int count_y = Mathf.RoundToInt (count * m_sizeRate);
 
-        int y = count_y / 2;
-        int x = count / 2;
+        int y_half = count_y / 2;
+        int x_half = count / 2;
 
         int count_object = 0;
 
@@ -549,21 +549,21 @@ public class TileManager : MonoBehaviour
                 m_objectPool [count_object].SetActive (true);
                 Tile temp = m_objectPool [count_object].GetComponent<Tile> ();
 
-                int value = 0;
-                int value2 = 0;
+                int offset_x = 0;
+                int offset_y = 0;
                 // Even counts have no centre cell; the offset of 1 shifts the grid half a cell
                 // (cells are 2 units) so it stays centred. For 6 columns x runs -6+1 to 4+1, that
                 // is -5 to 5.
                 if (count %2==0) {
-                    value = 1;
+                    offset_x = 1;
                 }
                 if (count_y %2==0) {
-                    value2 = 1;
+                    offset_y = 1;
                 }
                 if (temp.m_rectTransform != null)
-                    temp.m_rectTransform.anchoredPosition = new Vector2((j - x) * 2 + value , (i - y) * 2 + value2);
+                    temp.m_rectTransform.anchoredPosition = new Vector2((j - x_half) * 2 + offset_x , (i - y_half) * 2 + offset_y);
                 else
-                    temp.GetComponent<RectTransform>().anchoredPosition = new Vector2((j - x) * 2 + value , (i - y) * 2 + value2 - 2);
+                    temp.GetComponent<RectTransform>().anchoredPosition = new Vector2((j - x_half) * 2 + offset_x , (i - y_half) * 2 + offset_y - 2);
                 temp.ResetTile ();
                 // Row-major number: tile (j, i) on a 5-wide board is i*5 + j.
                 temp.m_tileNum = i * count + j;
@@ -734,19 +734,19 @@ public class TileManager : MonoBehaviour
                             m_objectPool [count_object].SetActive (true);
                             Tile temp = m_objectPool [count_object].GetComponent<Tile> ();
 
-                            var value = 0;
-                            var value2 = 0;
+                            var offset_x = 0;
+                            var offset_y = 0;
                             if (json["mapData"][i].Count %2 == 0) {
-                                value = 1;
+                                offset_x = 1;
                             }
                             if (json["mapData"].Count %2 == 0) {
-                                value2 = 1;
+                                offset_y = 1;
                             }
 
                             if (temp.m_rectTransform != null)
-                                temp.m_rectTransform.anchoredPosition = new Vector2((j - x_half) * 2 + value , (i - y_half) * 2 + value2);
+                                temp.m_rectTransform.anchoredPosition = new Vector2((j - x_half) * 2 + offset_x , (i - y_half) * 2 + offset_y);
                             else
-                                temp.GetComponent<RectTransform>().anchoredPosition = new Vector2((j - x_half) * 2 + value , (i - y_half) * 2 + value2);
+                                temp.GetComponent<RectTransform>().anchoredPosition = new Vector2((j - x_half) * 2 + offset_x , (i - y_half) * 2 + offset_y);
 
                             temp.ResetTile ();
                             temp.m_tileNum = i * json["mapData"][i].Count + j;
@@ -826,19 +826,19 @@ public class TileManager : MonoBehaviour
                             m_objectPool [count_object].SetActive (true);
                             Tile temp = m_objectPool [count_object].GetComponent<Tile> ();
 
-                            var value = 0;
-                            var value2 = 0;
+                            var offset_x = 0;
+                            var offset_y = 0;
                             if (json["mapData"][i].Count %2 == 0) {
-                                value = 1;
+                                offset_x = 1;
                             }
                             if (json["mapData"].Count %2 == 0) {
-                                value2 = 1;
+                                offset_y = 1;
                             }
 
                             if (temp.m_rectTransform != null)
-                                temp.m_rectTransform.anchoredPosition = new Vector2((j - x_half) * 2 + value , (i - y_half) * 2 + value2);
+                                temp.m_rectTransform.anchoredPosition = new Vector2((j - x_half) * 2 + offset_x , (i - y_half) * 2 + offset_y);
                             else
-                                temp.GetComponent<RectTransform>().anchoredPosition = new Vector2((j - x_half) * 2 + value , (i - y_half) * 2 + value2);
+                                temp.GetComponent<RectTransform>().anchoredPosition = new Vector2((j - x_half) * 2 + offset_x , (i - y_half) * 2 + offset_y);
 
                             temp.m_tileNum = i * json["mapData"][i].Count + j;
                             temp.m_pos = new Vector2 (j, i);
@@ -1139,7 +1139,7 @@ public class TileManager : MonoBehaviour
     {
         if (currentTile)
         {
-            bool flag = true;
+            bool searching = true;
             List<HedgehogTeam.EasyTouch.EasyTouch.SwipeDirection> directions = new List<HedgehogTeam.EasyTouch.EasyTouch.SwipeDirection>();
 
             // Set the current Tile as a checked path.
@@ -1147,7 +1147,7 @@ public class TileManager : MonoBehaviour
 
             // Randomised depth-first walk. It stops on reaching an End tile, or with an empty
             // stack once backtracking has passed the start, when no End can be reached.
-            while (flag)
+            while (searching)
             {
                 directions = CheckDirection(currentTile);
                 // if there is a possible Direction to check, select random.
@@ -1155,20 +1155,20 @@ public class TileManager : MonoBehaviour
                 {
                     int randIndex = Random.Range(0, directions.Count);
                     // Find the random direction from the list.
-                    int mDirIndex = m_dirList.FindIndex(x => x == directions[randIndex]);
-                    if (mDirIndex >= 0)
+                    int dirIndex = m_dirList.FindIndex(x => x == directions[randIndex]);
+                    if (dirIndex >= 0)
                     {
                         // The tile being left is pushed before moving, so the stack holds the walk
                         // back to the start; the start tile is pushed twice (once in FindPath), so
                         // duplicates appear in the returned array.
                         m_findPath.Push(currentTile);
-                        Vector2 nextPos = currentTile.m_pos + m_dirPos[mDirIndex];
+                        Vector2 nextPos = currentTile.m_pos + m_dirPos[dirIndex];
                         // Set the currentTile as the next position's Tile.
                         currentTile = m_tiles[(int)nextPos.y][(int)nextPos.x];
                         currentTile.m_isPathChecked = true;
                         if (currentTile.m_tileType == TileType.End) {
                             m_findPath.Push(currentTile);
-                            flag = false;
+                            searching = false;
                             break;
                         }
                     }
