@@ -171,7 +171,7 @@ public class CanvasMain : MonoBehaviour
 
         // Every list below is sized by m_maxBoardSize while the tier tables hold 30 entries, so
         // m_maxBoardSize must be at least 30.
-        int boardSize = TileManager.Instance.m_maxBoardSize;
+        int maxBoardSize = TileManager.Instance.m_maxBoardSize;
 
         // Per board-size slot, how many maps go to tier N. Slots 0 to 3 take none.
         List<int> mapCountN = new List<int> { 0, 0, 0, 0, 3, 3, 3, 7, 9, 10, 10, 15, 15, 15, 20, 20, 20, 20, 25, 25, 25, 25, 25, 25, 30, 30, 30, 30, 30, 30 };
@@ -183,7 +183,7 @@ public class CanvasMain : MonoBehaviour
         // Per-slot count for the middle tier T.
         List<int> mapCountT = new List<int> { 0, 0, 0, 0, 3, 3, 3, 7, 9, 10, 10, 15, 15, 15, 20, 20, 20, 20, 25, 25, 25, 25, 25, 25, 30, 30, 30, 30, 30, 30 };
 
-        for (int i = 0; i < boardSize; i++)
+        for (int i = 0; i < maxBoardSize; i++)
         {
             List<string> map = new List<string>();
             load_maps.Add(map);
@@ -192,7 +192,7 @@ public class CanvasMain : MonoBehaviour
         for (int i = 0; i < 3; i++)
         {
             List<int> mCount = new List<int>();
-            for (int j = 0; j < boardSize; j++)
+            for (int j = 0; j < maxBoardSize; j++)
             {
                 mCount.Add(0);
             }

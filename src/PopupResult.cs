@@ -113,7 +113,7 @@ public class PopupResult : PopupClose {
 		m_btnNext.onClick.AddListener( ( ) => {
 			// Map ids pack chapter and level as chapter*100 + level, so levels run 1 to 100 per
 			// chapter. Example: chapter 2, level 7 gives 207.
-			int level = ( Static.s_selectedChapter * 100 ) + Static.s_selectdLevel;
+			int mapIndex = ( Static.s_selectedChapter * 100 ) + Static.s_selectdLevel;
 			// Level 100 is the last of a chapter, so Next falls through to the same exit path as
 			// Back.
 			if ( Static.s_selectdLevel < 100 ) {
@@ -135,11 +135,11 @@ public class PopupResult : PopupClose {
 				if ( Static.s_gameMode == GameMode.Normal ) {
 					// Resource names zero-pad the packed id to five digits. Example: 207 loads
 					// Maps/N_00207.
-					textAsset = Resources.Load<TextAsset>( string.Format( "Maps/N_{0:00000}", level ) );
+					textAsset = Resources.Load<TextAsset>( string.Format( "Maps/N_{0:00000}", mapIndex ) );
 				} else if ( Static.s_gameMode == GameMode.DarkMode ) {
-					textAsset = Resources.Load<TextAsset>( string.Format( "Maps/D_{0:00000}", level ) );
+					textAsset = Resources.Load<TextAsset>( string.Format( "Maps/D_{0:00000}", mapIndex ) );
 				} else if ( Static.s_gameMode == GameMode.Time ) {
-					textAsset = Resources.Load<TextAsset>( string.Format( "Maps/T_{0:00000}", level ) );
+					textAsset = Resources.Load<TextAsset>( string.Format( "Maps/T_{0:00000}", mapIndex ) );
 				}
 
 				// A missing or empty map file makes Next do nothing and leaves this popup open.

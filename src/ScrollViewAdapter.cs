@@ -50,24 +50,24 @@ public class ScrollViewAdapter : MonoBehaviour
             m_listData.Add(new LevelList());
         }
         int selectedRow = 0;
-        int selectdLevel = 0;
+        int lastLevel = 0;
         if(Static.s_gameMode == GameMode.Normal)
         {
             // Row of the last level, counted from 0: last level 12 gives row 2. The row must stay
             // within 0..20, or the banner indexing below goes out of range. For a mode not listed
             // here, row and level stay 0.
             selectedRow = Static.s_mode1LastLevel[Static.s_selectedChapter] / 5;
-            selectdLevel = (int)Static.s_mode1LastLevel[Static.s_selectedChapter];
+            lastLevel = (int)Static.s_mode1LastLevel[Static.s_selectedChapter];
         }
         else if(Static.s_gameMode == GameMode.DarkMode)
         {
             selectedRow = Static.s_mode2LastLevel[Static.s_selectedChapter] / 5;
-            selectdLevel = (int)Static.s_mode2LastLevel[Static.s_selectedChapter];
+            lastLevel = (int)Static.s_mode2LastLevel[Static.s_selectedChapter];
         }
         else if(Static.s_gameMode == GameMode.Time)
         {
             selectedRow = Static.s_mode3LastLevel[Static.s_selectedChapter] / 5;
-            selectdLevel = (int)Static.s_mode3LastLevel[Static.s_selectedChapter];
+            lastLevel = (int)Static.s_mode3LastLevel[Static.s_selectedChapter];
         }
         // The banner goes on the row after the selected one, so row 2 puts it at index 3. Row 20
         // has no next index, so row 20 itself becomes the banner.
@@ -85,7 +85,7 @@ public class ScrollViewAdapter : MonoBehaviour
             m_scrollRectAdapter = new ScrollRectAdapter();
 
         // Set data for each item that is displayed
-        m_scrollRectAdapter.InitData(m_listData, m_params, selectdLevel);
+        m_scrollRectAdapter.InitData(m_listData, m_params, lastLevel);
 
         // Reload the scrollView to update the count of items and the views
         m_scrollRectAdapter.ChangeItemCountTo(21);

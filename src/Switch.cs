@@ -52,11 +52,11 @@ public class Switch : MonoBehaviour {
                 Static.s_selectdLevel = 1;
                 // The map id is chapter * 100 + level - 1, padded to five digits: chapter 1, level
                 // 5 gives Maps/N_00104.
-                var level = Static.s_selectedChapter * 100 + Static.s_selectdLevel - 1;
-                var levelMapPath = Resources.Load<TextAsset>(string.Format("Maps/N_{0:00000}", level));
-                if (levelMapPath != null)
+                var mapIndex = Static.s_selectedChapter * 100 + Static.s_selectdLevel - 1;
+                var mapAsset = Resources.Load<TextAsset>(string.Format("Maps/N_{0:00000}", mapIndex));
+                if (mapAsset != null)
                 {
-                    string mapData = levelMapPath.text;
+                    string mapData = mapAsset.text;
                     if (mapData != null && !mapData.Equals(string.Empty))
                     {
                         if (ObjectController.Instance != null)
