@@ -71,8 +71,7 @@ public class AdmobBanner : DGSingleton<AdmobBanner>
 
     public float GetBannerSizeRate()
     {
-        float rate = Screen.dpi / 160;
-        return rate;
+        return Screen.dpi / 160;
     }
 
     public void Show()

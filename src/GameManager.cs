@@ -422,8 +422,7 @@ public class GameManager : MonoBehaviour
             var obj = g.pickedObject;
             var curPos = new Vector2(g.NormalizedPosition().x * 750, g.NormalizedPosition().y * 1334);
             var del = curPos - m_prevPos;
-            var dir = obj.GetComponent<RectTransform>().anchoredPosition;
-            del = dir + del;
+            del = obj.GetComponent<RectTransform>().anchoredPosition + del;
             if(del.x <= -450)
             {
                 del = new Vector2(-450, del.y);

@@ -30,13 +30,13 @@ public class LevelCell: MonoBehaviour {
 
 			// Any other game mode leaves mapAsset null, so the click does nothing.
 			if (Static.s_gameMode == GameMode.Normal) {
-				mapAsset = (TextAsset)Resources.Load<TextAsset>(string.Format("Maps/N_{0:00000}", mapIndex));
+				mapAsset = Resources.Load<TextAsset>(string.Format("Maps/N_{0:00000}", mapIndex));
 			}
 			else if (Static.s_gameMode == GameMode.DarkMode) {
-				mapAsset = (TextAsset)Resources.Load<TextAsset>(string.Format("Maps/D_{0:00000}", mapIndex));
+				mapAsset = Resources.Load<TextAsset>(string.Format("Maps/D_{0:00000}", mapIndex));
 			}
 			else if (Static.s_gameMode == GameMode.Time) {
-				mapAsset = (TextAsset)Resources.Load<TextAsset>(string.Format("Maps/T_{0:00000}", mapIndex));
+				mapAsset = Resources.Load<TextAsset>(string.Format("Maps/T_{0:00000}", mapIndex));
 			}
 
 			if (mapAsset != null) {

@@ -110,7 +110,7 @@ public class PopupLoad : MonoBehaviour {
 	{
         if (json["map_list"] != null && json["map_list"].IsNull == false && json["map_list"].IsArray) {
             for ( int i = 0; i < json["map_list"].Count; i++ ) {
-                GameObject obj 						      = Instantiate( Resources.Load<GameObject>( "Prefab/Editor/Image-List" ) ) as GameObject;
+                GameObject obj 						      = Instantiate( Resources.Load<GameObject>( "Prefab/Editor/Image-List" ) );
                 obj.transform.SetParent( m_scrollContents );
                 obj.transform.localScale 				  = Vector3.one;
                 obj.GetComponent<RectTransform>( ).anchoredPosition3D = Vector3.zero;

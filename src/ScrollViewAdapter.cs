@@ -57,17 +57,17 @@ public class ScrollViewAdapter : MonoBehaviour
             // within 0..20, or the banner indexing below goes out of range. For a mode not listed
             // here, row and level stay 0.
             selectedRow = Static.s_mode1LastLevel[Static.s_selectedChapter] / 5;
-            lastLevel = (int)Static.s_mode1LastLevel[Static.s_selectedChapter];
+            lastLevel = Static.s_mode1LastLevel[Static.s_selectedChapter];
         }
         else if(Static.s_gameMode == GameMode.DarkMode)
         {
             selectedRow = Static.s_mode2LastLevel[Static.s_selectedChapter] / 5;
-            lastLevel = (int)Static.s_mode2LastLevel[Static.s_selectedChapter];
+            lastLevel = Static.s_mode2LastLevel[Static.s_selectedChapter];
         }
         else if(Static.s_gameMode == GameMode.Time)
         {
             selectedRow = Static.s_mode3LastLevel[Static.s_selectedChapter] / 5;
-            lastLevel = (int)Static.s_mode3LastLevel[Static.s_selectedChapter];
+            lastLevel = Static.s_mode3LastLevel[Static.s_selectedChapter];
         }
         // The banner goes on the row after the selected one, so row 2 puts it at index 3. Row 20
         // has no next index, so row 20 itself becomes the banner.

@@ -152,8 +152,7 @@ public class Static {
 	public static long NowTime() {
 
 		System.DateTime epochStart = new System.DateTime(2015, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
-		long cur_time = (long) (System.DateTime.UtcNow - epochStart).TotalSeconds;
-		return cur_time;
+		return (long) (System.DateTime.UtcNow - epochStart).TotalSeconds;
 	}
 
 	/// <summary>

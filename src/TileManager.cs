@@ -153,7 +153,7 @@ public class TileManager : MonoBehaviour
             // Pool holds maxSize * round(maxSize * 1.2) cells, matching the largest board SetTiles
             // can request; with 50 that is 50 * 60 = 3000 cells.
             for (int j=0; j<Mathf.RoundToInt(m_maxBoardSize*m_sizeRate); j++) {
-                GameObject temp = (GameObject)Instantiate (m_tileObject);
+                GameObject temp = Instantiate (m_tileObject);
                 temp.transform.SetParent (m_tileParent);
                 temp.transform.localScale = Vector3.one;
                 m_objectPool.Add (temp);
@@ -928,7 +928,7 @@ public class TileManager : MonoBehaviour
                     m_drawLine[i].points2[points2++] = m_drawLines[i][j][1];
                 }
                 m_drawLine[i].SetColors(m_drawLineColors[i]);
-                m_drawLine[i].SetColor ((Color32)m_lineColor);
+                m_drawLine[i].SetColor (m_lineColor);
                 if(ObjectController.Instance.m_lineTexture != null)
                     m_drawLine[i].texture = ObjectController.Instance.m_lineTexture;
                 m_drawLine[i].Draw();    
@@ -1030,7 +1030,7 @@ public class TileManager : MonoBehaviour
         // Hints reveal the path from the start end: with a 20-step path and m_pathCount 12,
         // showHintCount = 20 - 4 - 2 = 14, so indices 19 down to 14 (six tiles) are shown.
         // Duplicate tiles from the stack are dropped below.
-        showHintCount = path.Length - (int)(m_pathCount/3) - 2;
+        showHintCount = path.Length - m_pathCount/3 - 2;
         if (showHintCount < 0) {
             showHintCount = 0;
         }
