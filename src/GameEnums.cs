@@ -19,7 +19,7 @@ public enum GameMode
 }
 
 /// <summary>
-/// Screen indexes handed to the switcher: Play re-enters the game canvas 3 through OnSwitch(2), Ready leaves
+/// Screen indexes handed to the switcher: Play enters the game canvas 3 through OnSwitch(2), Ready leaves
 /// it through OnReSwitch(3).
 /// </summary>
 public enum GameState

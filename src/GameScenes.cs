@@ -420,8 +420,8 @@ public static class GameScenes
         canvasMain.m_btnNext = Btn("Next", ui.transform, null);
         canvasMain.m_btnSave = Btn("Save", ui.transform, canvasMain.SaveMap);
         Btn("Generate", ui.transform, generator.MakeMaze);
-        Btn("Start", ui.transform, () => canvasMain.SelectTile(1));
-        Btn("End", ui.transform, () => canvasMain.SelectTile(2));
+        Btn("Start", ui.transform, () => canvasMain.SelectTile((int)TileType.Start));
+        Btn("End", ui.transform, () => canvasMain.SelectTile((int)TileType.End));
         Btn("Reset", ui.transform, gameManager.Reset);
         Btn("Export", ui.transform, canvasMain.SaveFile);
         Btn("Home", ui.transform, canvasMain.OnGoToHome);

@@ -53,7 +53,7 @@ public class LevelCell: MonoBehaviour {
 					}
 					// The level number and map are applied inside the switch callback, so they
 					// take effect only after TileManager finishes switching.
-					TileManager.Instance.OnSwitch(2, () => {
+					TileManager.Instance.OnSwitch((int)GameState.Play, () => {
 						if (isNotNullObject) {
 							ObjectController.Instance.m_mainTextLevelBg.SetActive(true);
 							ObjectController.Instance.m_textLevel.text = string.Format("Lv.{0}", m_btnIndex);

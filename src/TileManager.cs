@@ -391,7 +391,7 @@ public class TileManager : MonoBehaviour
 
     public void BackToLevel()
     {
-        OnReSwitch(3, () => { if(ObjectController.Instance != null)ObjectController.Instance.m_mainTextLevelBg.SetActive(false); Instance.ResetTiles(); });
+        OnReSwitch((int)GameState.Ready, () => { if(ObjectController.Instance != null)ObjectController.Instance.m_mainTextLevelBg.SetActive(false); Instance.ResetTiles(); });
     }
 
     /// <summary>
@@ -662,11 +662,11 @@ public class TileManager : MonoBehaviour
     {
         JSONObject tileData = new JSONObject(JSONObject.Type.ARRAY);
         if(tile.m_tileType == TileType.Start)
-            tileData.Add(1);
+            tileData.Add((int)TileType.Start);
         else if(tile.m_tileType == TileType.End)
-            tileData.Add(2);
+            tileData.Add((int)TileType.End);
         else
-            tileData.Add(0);
+            tileData.Add((int)TileType.None);
 
         for (int i = 0; i < tile.m_isWall.Count; i++)
         {
@@ -944,13 +944,13 @@ public class TileManager : MonoBehaviour
     {
         if(json.IsArray)
         {
-            if ((int)json[0].n == 1)
+            if ((int)json[0].n == (int)TileType.Start)
             {
                 tile.m_tileType = TileType.Start;
                 m_start.gameObject.SetActive(true);
                 m_start.SetParent(tile.transform);
                 m_start.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
-            } else if ((int)json[0].n == 2)
+            } else if ((int)json[0].n == (int)TileType.End)
             {
                 tile.m_tileType = TileType.End;
                 m_end.gameObject.SetActive(true);
